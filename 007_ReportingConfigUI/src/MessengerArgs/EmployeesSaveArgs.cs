@@ -1,0 +1,10 @@
+namespace ReportingConfig.UI.MessengerArgs
+{
+    /// <summary>
+    /// Carries only an Id for the save.
+    /// </summary>
+    public class EmployeesSaveArgs
+    {
+        public int Id { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace ReportingConfig.UI.MessengerArgs
+{
+    /// <summary>
+    /// Carries only an Id; the message type names the action.
+    /// </summary>
+    public class NumbersSaveArgs
+    {
+        public int Id { get; set; }
+    }
+}

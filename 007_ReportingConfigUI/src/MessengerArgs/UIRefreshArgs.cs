@@ -1,0 +1,9 @@
+namespace ReportingConfig.UI.MessengerArgs
+{
+    /// <summary>
+    /// Empty message; routed by its type alone.
+    /// </summary>
+    public class UIRefreshArgs
+    {
+    }
+}
