@@ -1,0 +1,17 @@
+using System;
+
+namespace ReportGenerator.DataAccess.EntityFramework
+{
+    public class MailServerKeyValue
+    {
+        public int MailServerKeyValue_ID { get; set; }
+        public string MailServerKey { get; set; }
+        public string MailServerValue { get; set; }
+        /// <summary>
+        /// Category is nullable, so code reading it must handle rows with no category.
+        /// </summary>
+        public Nullable<int> Category { get; set; }
+
+        public virtual MailServerCategory MailServerCategory { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace ReportGenerator.ModelsAndContracts.Dtos
+{
+    public class MailServerCategoryDto
+    {
+        public string CategoryName { get; set; }
+    }
+}
