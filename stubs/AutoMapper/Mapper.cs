@@ -30,9 +30,9 @@ namespace AutoMapper
 
         public static IMappingExpression<TSource, TDestination> CreateMap<TSource, TDestination>()
         {
-            var map = new TypeMap<TSource, TDestination>();
-            Maps[Tuple.Create(typeof(TSource), typeof(TDestination))] = map;
-            return map;
+            // Declaring a pair again adds to its map, as AutoMapper 4 does, instead of replacing it.
+            return (TypeMap<TSource, TDestination>)Maps.GetOrAdd(Tuple.Create(typeof(TSource), typeof(TDestination)),
+                _ => new TypeMap<TSource, TDestination>());
         }
 
         public static TDestination Map<TSource, TDestination>(TSource source) => (TDestination)Map(source, typeof(TSource), typeof(TDestination));
@@ -88,7 +88,7 @@ namespace AutoMapper
                 return true;
             }
             if (underlying == typeof(string)) { result = value.ToString(); return true; }
-            if (value is IConvertible && underlying.IsPrimitive)
+            if (value is IConvertible && (underlying.IsPrimitive || underlying == typeof(DateTime) || underlying == typeof(decimal)))
             {
                 result = Convert.ChangeType(value, underlying);
                 return true;

@@ -140,5 +140,12 @@ namespace Gurock.SmartInspect
         public void LogAppDomain(string title, AppDomain domain) => Write(Level.Message, title + " = " + domain?.FriendlyName);
         public void LogAppDomain(Level level, string title, AppDomain domain) => Write(level, title + " = " + domain?.FriendlyName);
         public void UnhandledExceptionHandler(object sender, UnhandledExceptionEventArgs e) => LogException("Unhandled exception", e.ExceptionObject as Exception);
+        public void EnterMethod(Level level, object instance, string name) => Write(level, "Enter " + name);
+        public void LeaveMethod(Level level, object instance, string name) => Write(level, "Leave " + name);
+        public void EnterMethod(object instance, string name) => Write(Level.Message, "Enter " + name);
+        public void LeaveMethod(object instance, string name) => Write(Level.Message, "Leave " + name);
+        public void LogSeparator() => Write(Level.Message, new string('-', 40));
+        public void LogSql(Level level, string title, string sql) => Write(level, title + "\n" + sql);
+        public void LogDataTable(Level level, string title, DataTable table) => Write(level, title + " (" + table?.Rows.Count + " rows)");
     }
 }

@@ -3413,6 +3413,15 @@ namespace ReportingConfig.ModelsAndContracts.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Task was generated. No email recipient is set..
+        /// </summary>
+        public static string ReportGeneration_Finish_Message_Text_NoRecipient {
+            get {
+                return ResourceManager.GetString("ReportGeneration_Finish_Message_Text_NoRecipient", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Creation date.
         /// </summary>
         public static string ReportGeneration_Grid_Column_CreationDate {
