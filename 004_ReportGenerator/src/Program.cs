@@ -32,7 +32,7 @@ namespace ReportGenerator
 
             SiAuto.Main.EnterMethod("ReportGenerator::Program:PerformActions:Main");
 
-            Toolbox.PerformActions(args);
+            Console.WriteLine(Toolbox.PerformActions(args));
 
             SiAuto.Main.LeaveMethod("ReportGenerator::Program:PerformActions:Main");
         }

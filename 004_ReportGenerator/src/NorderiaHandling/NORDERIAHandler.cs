@@ -102,7 +102,7 @@ namespace ReportGenerator.NorderiaHandling
             // gets -r. Names matching none of the words fall back to -s. Example: task 7 of an
             // "Employee" report with CommandTimeout 3600 gives "-dpe -TaskId=7 -Timeout=3600".
             var arg = "-s";
-            if (reportType.Contains("Custom"))
+            if (reportType.Contains("Custom") && !reportType.Contains("Customer"))
                 arg = "-r";
             else if (reportType.Contains("Employee"))
                 arg = "-dpe";
@@ -265,7 +265,7 @@ namespace ReportGenerator.NorderiaHandling
                 var dbTasks = ds.GetAllTasks().ToList();
                 SiAuto.Main.LogCollection(Level.Debug, "ReportGenerator::NorderiaHandler:SynchronizeTasks:DB tasks found", dbTasks);
                 
-                var tasksToDelete = new List<Task>();
+                var tasksToDelete = new List<Microsoft.Win32.TaskScheduler.Task>();
                 var tasksToUpdate = new List<TaskDto>();
                 
                 //find orphaned NORDERIA tasks which will have to be deleted

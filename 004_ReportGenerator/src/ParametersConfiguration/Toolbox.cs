@@ -16,6 +16,14 @@ namespace ReportGenerator.ParametersConfiguration
     public static class Toolbox
     {
         /// <summary>
+        /// The program's entry: runs the action the command line names and returns its status text.
+        /// </summary>
+        public static string PerformActions(string[] args)
+        {
+            return GenerateReport(new List<string>(args));
+        }
+
+        /// <summary>
         /// Parses the command line, runs exactly one action and returns its status as text: either
         /// an ErrorCode name such as "OK" or the ToString of a request result. Actions are checked
         /// in a fixed order: Configure, MailServer, Templates, Norderia, ZeroConfig, then the report
@@ -255,7 +263,7 @@ namespace ReportGenerator.ParametersConfiguration
 
                 // Configfile needs to be earlier to thell the program where the databse is
 
-                Configurator.GetConnectionStrings(ref DataService.ConnectionString, ref FunctionService.ConnectionString);
+                Configurator.GetConnectionStrings(out DataService.ConnectionString, out FunctionService.ConnectionString);
 
                 if (MailServer)
                 {
@@ -377,15 +385,15 @@ namespace ReportGenerator.ParametersConfiguration
 
                     if (HistoricalNew)
                     {
-                        if (FirstDay != null && LastDay != null)
+                        if (!string.IsNullOrEmpty(FirstDay) && !string.IsNullOrEmpty(LastDay))
                         {
                             SiAuto.Main.LogMessage("ReportGenerator::Toolbox:GenerateReport:Historical new request TaskId={0} Username={1} FirstDay={2} LastDay={3} UrlParameters={4} Timeout={5}", TaskId, UserName, FirstDay, LastDay, UrlParameters, Timeout);
-                            var hnrequest = new HistoricalNewRequest(TaskId, UserName, UrlParameters, Timeout);
+                            var hnrequest = new HistoricalNewRequest(CallHistoryId, UserName, UrlParameters, Timeout);
                             var result = hnrequest.Handle(FirstDay, LastDay);
                             return result.ToString();
                         }
                         SiAuto.Main.LogMessage("ReportGenerator::Toolbox:GenerateReport:Historical new request TaskId={0} Username={1} UrlParameters={2} Timeout={3}", TaskId, UserName, UrlParameters, Timeout);
-                        var hnyrequest = new HistoricalNewRequest(TaskId, UserName, UrlParameters, Timeout);
+                        var hnyrequest = new HistoricalNewRequest(CallHistoryId, UserName, UrlParameters, Timeout);
                         var result2 = hnyrequest.Handle();
                         return result2.ToString();
                     }

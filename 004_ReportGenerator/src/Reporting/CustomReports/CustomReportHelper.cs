@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using ReportGenerator.DataAccess;
-using ReportGenerator.Modelling;
 using Gurock.SmartInspect;
 using System.Text.RegularExpressions;
 

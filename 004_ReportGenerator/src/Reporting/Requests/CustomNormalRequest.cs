@@ -184,9 +184,10 @@ namespace ReportGenerator.Reporting.Requests
                         GibBasisBerechnung.EmailDateien.Liste.Add(datei);
                         }
 
-                        // The document is rebuilt only after the CSV attachment and the PDF file
-                        // name have been set.
+                        // The document is rebuilt after the CSV attachment and the PDF file name
+                        // have been set, and the rows are inserted into it again.
                         XmlDocument = ToXmlDocument();
+                        XmlDocument.XPathSelectElement("//Zeilen//Liste").ReplaceWith(XElement.Parse(Encoding.GetString(ms.ToArray())));
 
                     // If the run ends before this line, mailParameter goes into the history as an
                     // empty string.

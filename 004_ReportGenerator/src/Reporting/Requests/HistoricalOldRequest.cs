@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 using Gurock.SmartInspect;
 using ReportGenerator.Configuration;
-using ReportGenerator.Shared.Exceptions;
 
 namespace ReportGenerator.Reporting.Requests
 {

@@ -22,7 +22,6 @@ namespace ReportGenerator.Reporting.Requests
     using System.Xml.Linq;
     using System.Xml.Serialization;
     using System.Xml.XPath;
-    using ReportGenerator;
     using DataAccess.EntityFramework;
     using AutoMapper;
     #endregion Using directives
@@ -393,7 +392,7 @@ namespace ReportGenerator.Reporting.Requests
                         string.Format("ReportGenerator::Request:GetData:CreateQueueReport({0}, '{1}', '{2}', '{3}', {4})", taskId, firstDay, lastDay, range, timeout),
                         string.Format("ReportConfig.dbo.CreateQueueReport({0}, {1}, {2}, '{3}')", taskId, firstDay, lastDay, range),
                         SourceId.Sql);
-                    data = FunctionService.CreateQueueReport(taskId, firstDay, lastDay, range, timeout);
+                    data = FunctionService.CreateQueueReport(reportId, firstDay, lastDay, range, timeout);
                     break;
                 case ReportTypeCode.QUEUE_AGENT_REPORT:                    
                     SiAuto.Main.LogSource(
@@ -401,7 +400,7 @@ namespace ReportGenerator.Reporting.Requests
                         string.Format("ReportGenerator::Request:GetData:CreateQueueAgentReport({0}, '{1}', '{2}', '{3}', {4})", taskId, firstDay, lastDay, range, timeout),
                         string.Format("ReportConfig.dbo.CreateQueueReport({0}, {1}, {2}, '{3}')", taskId, firstDay, lastDay, range),
                         SourceId.Sql);
-                    data = FunctionService.CreateQueueAgentReport(taskId, firstDay, lastDay, range, timeout);
+                    data = FunctionService.CreateQueueAgentReport(reportId, firstDay, lastDay, range, timeout);
                     break;
                 case ReportTypeCode.QUEUE_AGENT_STATE_REPORT:                    
                     SiAuto.Main.LogSource(
@@ -409,7 +408,7 @@ namespace ReportGenerator.Reporting.Requests
                         string.Format("ReportGenerator::Request:GetData:CreateQueueAgentStateReport({0}, '{1}', '{2}', '{3}', {4})", taskId, firstDay, lastDay, range, timeout),
                         string.Format("ReportConfig.dbo.CreateQueueReport({0}, {1}, {2}, '{3}')", taskId, firstDay, lastDay, range),
                         SourceId.Sql);
-                    data = FunctionService.CreateQueueAgentStateReport(taskId, firstDay, lastDay, range, timeout);
+                    data = FunctionService.CreateQueueAgentStateReport(reportId, firstDay, lastDay, range, timeout);
                     break;
                 case ReportTypeCode.VELVODEX_HOTLINE_REPORT:                   
                     SiAuto.Main.LogSource(
@@ -417,7 +416,7 @@ namespace ReportGenerator.Reporting.Requests
                         string.Format("ReportGenerator::Request:GetData:CreateVelvodexHotlineReport({0}, '{1}', '{2}', '{3}', {4})", taskId, firstDay, lastDay, range, timeout),
                         string.Format("ReportConfig.dbo.CreateQueueReport({0}, {1}, {2}, '{3}')", taskId, firstDay, lastDay, range),
                         SourceId.Sql);
-                    data = FunctionService.CreateVelvodexHotlineReport(taskId, firstDay, lastDay, range, timeout);
+                    data = FunctionService.CreateVelvodexHotlineReport(reportId, firstDay, lastDay, range, timeout);
                     break;
                 case ReportTypeCode.VELVODEX_AGENT_INBOUND_REPORT:                   
                     SiAuto.Main.LogSource(
@@ -425,7 +424,7 @@ namespace ReportGenerator.Reporting.Requests
                         string.Format("ReportGenerator::Request:GetData:CreateVelvodexAgentInboundReport({0}, '{1}', '{2}', '{3}', {4})", taskId, firstDay, lastDay, range, timeout),
                         string.Format("ReportConfig.dbo.CreateQueueReport({0}, {1}, {2}, '{3}')", taskId, firstDay, lastDay, range),
                         SourceId.Sql);
-                    data = FunctionService.CreateVelvodexAgentInboundReport(taskId, firstDay, lastDay, range, timeout);
+                    data = FunctionService.CreateVelvodexAgentInboundReport(reportId, firstDay, lastDay, range, timeout);
                     break;
                 case ReportTypeCode.VELVODEX_AGENT_OUTBOUND_REPORT:                   
                     SiAuto.Main.LogSource(
@@ -433,7 +432,7 @@ namespace ReportGenerator.Reporting.Requests
                         string.Format("ReportGenerator::Request:GetData:CreateVelvodexAgentOutboundReport({0}, '{1}', '{2}', '{3}', {4})", taskId, firstDay, lastDay, range, timeout),
                         string.Format("ReportConfig.dbo.CreateQueueReport({0}, {1}, {2}, '{3}')", taskId, firstDay, lastDay, range),
                         SourceId.Sql);
-                    data = FunctionService.CreateVelvodexAgentOutboundReport(taskId, firstDay, lastDay, range, timeout);
+                    data = FunctionService.CreateVelvodexAgentOutboundReport(reportId, firstDay, lastDay, range, timeout);
                     break;
                 case ReportTypeCode.VELVODEX_AGENT_INOUTBOUND_REPORT:                    
                     SiAuto.Main.LogSource(
@@ -441,7 +440,7 @@ namespace ReportGenerator.Reporting.Requests
                         string.Format("ReportGenerator::Request:GetData:CreateVelvodexAgentInOutboundReport({0}, '{1}', '{2}', '{3}', {4})", taskId, firstDay, lastDay, range, timeout),
                         string.Format("ReportConfig.dbo.CreateQueueReport({0}, {1}, {2}, '{3}')", taskId, firstDay, lastDay, range),
                         SourceId.Sql);
-                    data = FunctionService.CreateVelvodexAgentInOutboundReport(taskId, firstDay, lastDay, range, timeout);
+                    data = FunctionService.CreateVelvodexAgentInOutboundReport(reportId, firstDay, lastDay, range, timeout);
                     break;
                 case ReportTypeCode.VELVODEX_AGENT_INTERNAL_REPORT:                   
                     SiAuto.Main.LogSource(
@@ -449,7 +448,7 @@ namespace ReportGenerator.Reporting.Requests
                         string.Format("ReportGenerator::Request:GetData:CreateVelvodexAgentInternalReport({0}, '{1}', '{2}', '{3}', {4})", taskId, firstDay, lastDay, range, timeout),
                         string.Format("ReportConfig.dbo.CreateQueueReport({0}, {1}, {2}, '{3}')", taskId, firstDay, lastDay, range),
                         SourceId.Sql);
-                    data = FunctionService.CreateVelvodexAgentInternalReport(taskId, firstDay, lastDay, range, timeout);
+                    data = FunctionService.CreateVelvodexAgentInternalReport(reportId, firstDay, lastDay, range, timeout);
                     break;
                 case ReportTypeCode.VELVODEX_ITEMISED_BILL_REPORT:                   
                     SiAuto.Main.LogSource(
@@ -457,7 +456,7 @@ namespace ReportGenerator.Reporting.Requests
                         string.Format("ReportGenerator::Request:GetData:CreateVelvodexItemisedBillReport({0}, '{1}', '{2}', '{3}', {4})", taskId, firstDay, lastDay, range, timeout),
                         string.Format("ReportConfig.dbo.CreateQueueReport({0}, {1}, {2}, '{3}')", taskId, firstDay, lastDay, range),
                         SourceId.Sql);
-                    data = FunctionService.CreateVelvodexItemisedBillReport(taskId, firstDay, lastDay, range, timeout);
+                    data = FunctionService.CreateVelvodexItemisedBillReport(reportId, firstDay, lastDay, range, timeout);
                     break;
             }
             // Rework and Rename header labels

@@ -6,10 +6,7 @@ using System.Xml.Serialization;
 using AutoMapper;
 using Gurock.SmartInspect;
 using ReportGenerator.Configuration;
-using ReportGenerator.Extensions;
 using ReportGenerator.Reporting.Models;
-using ReportGenerator.Shared.Exceptions;
-using ReportGenerator.Shared.Helpers;
 
 namespace ReportGenerator.Reporting.Requests
 {

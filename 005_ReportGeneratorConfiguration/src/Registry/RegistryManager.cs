@@ -1,6 +1,6 @@
 using Microsoft.Win32;
 
-namespace ReportingServices.Generator.Configuration.Registry
+namespace ReportGenerator.Configuration.Registry
 {
     public class RegistryManager
     {
