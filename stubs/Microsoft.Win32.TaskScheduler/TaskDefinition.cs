@@ -149,7 +149,7 @@ namespace Microsoft.Win32.TaskScheduler
     {
     }
 
-    public abstract class Trigger
+    public abstract partial class Trigger
     {
         public DateTime StartBoundary { get; set; }
 
@@ -157,7 +157,7 @@ namespace Microsoft.Win32.TaskScheduler
         {
             return new XElement(ns + "CalendarTrigger",
                 new XElement(ns + "StartBoundary", StartBoundary.ToString("s", CultureInfo.InvariantCulture)),
-                new XElement(ns + "Enabled", "true"),
+                new XElement(ns + "Enabled", Enabled ? "true" : "false"),
                 Schedule(ns));
         }
 
@@ -190,6 +190,7 @@ namespace Microsoft.Win32.TaskScheduler
             {
                 trigger.StartBoundary = DateTime.Parse(start, CultureInfo.InvariantCulture);
             }
+            if (trigger != null) trigger.Enabled = (string)calendar.Element(ns + "Enabled") != "false";
             return trigger;
         }
 

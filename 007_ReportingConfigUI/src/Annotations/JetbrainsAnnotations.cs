@@ -29,3 +29,32 @@ namespace ReportingConfig.UI.Annotations
         WithMembers = Itself | Members
     }
 }
+
+namespace ReportingConfig.UI.Annotations
+{
+    /// <summary>
+    /// Indicates that the value of the marked element could never be null.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Method | AttributeTargets.Parameter | AttributeTargets.Property | AttributeTargets.Delegate | AttributeTargets.Field, AllowMultiple = false, Inherited = true)]
+    public sealed class NotNullAttribute : Attribute
+    {
+    }
+
+    /// <summary>
+    /// Indicates that a parameter is a path to a file or a folder within a web project.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Parameter)]
+    public class PathReferenceAttribute : Attribute
+    {
+        public PathReferenceAttribute()
+        {
+        }
+
+        public PathReferenceAttribute([PathReference] string basePath)
+        {
+            BasePath = basePath;
+        }
+
+        public string BasePath { get; private set; }
+    }
+}

@@ -8,7 +8,7 @@ namespace ReportingConfig.UI.Configuration
     /// <summary>
     /// Static helpers that read and write appSettings in the executable's own configuration file.
     /// </summary>
-    public class Configurator
+    public partial class Configurator
     {
         public static void UpdateConfigFile(string key, string value)
         {

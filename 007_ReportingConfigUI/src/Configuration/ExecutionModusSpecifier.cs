@@ -21,7 +21,7 @@ namespace ReportingConfig.UI.Configuration
         public static ExecutionModus ExecModus { get; set; }
         public static string         ServerName { get; set; }
 
-        static ExecutionModusSpecifier() { ExecModus = ExecutionModus.None; }
+        static ExecutionModusSpecifier() { ExecModus = ExecutionModus.NOTHING; }
 
         /// <summary>
         ///     Try to determine the Server.
@@ -70,8 +70,8 @@ namespace ReportingConfig.UI.Configuration
             // writable exe config; if either fails, the mode is ReadOnly.
             var hasDbAccess = repository.TestConnection(dbConnString);
             var canAccessConfig = Configurator.GetAccessibility();
-            if (hasDbAccess && canAccessConfig) ExecModus = ExecutionModus.Configuration;
-            else ExecModus = ExecutionModus.ReadOnly;
+            if (hasDbAccess && canAccessConfig) ExecModus = ExecutionModus.CONFIG;
+            else ExecModus = ExecutionModus.READONLY;
 
             return ExecModus;
         }
@@ -82,10 +82,10 @@ namespace ReportingConfig.UI.Configuration
             // an empty string.
             switch (ExecModus)
             {
-                case ExecutionModus.ReadOnly:
+                case ExecutionModus.READONLY:
                     return RcLocalization.ExecModus_ReadOnly;
 
-                case ExecutionModus.Configuration:
+                case ExecutionModus.CONFIG:
                     return RcLocalization.ExecModus_Config;
 
                 default:
@@ -97,10 +97,10 @@ namespace ReportingConfig.UI.Configuration
         {
             switch (ExecModus)
             {
-                case ExecutionModus.ReadOnly:
+                case ExecutionModus.READONLY:
                     return RcLocalization.ExecModus_ReadOnly_Ext;
 
-                case ExecutionModus.Configuration:
+                case ExecutionModus.CONFIG:
                     return RcLocalization.ExecModus_Config_Ext;
 
                 default:

@@ -10,7 +10,7 @@ namespace ReportingConfig.UI.Configuration
     /// the first access or after being reset, and the paths are resolved against the exe's folder,
     /// not the working directory.
     /// </summary>
-    class ProductInfo
+    partial class ProductInfo
     {
         private static string reportingConfigVersion;
         /// <summary>

@@ -131,7 +131,7 @@ namespace ReportingConfig.UI.HelpClasses
         {
             // Marshalled to the UI thread so that worker code may call it. The window itself is
             // not disabled here.
-            Application.Current.Dispatcher.Invoke(new Action(() => ProgressDialog = ViewService.ShowProgressDialog(this, ViewModel.ProgressDialogVm, true)), new object[0]);
+            Application.Current.Dispatcher.Invoke(new System.Action(() => ProgressDialog = ViewService.ShowProgressDialog(this, ViewModel.ProgressDialogVm, true)), new object[0]);
         }
         #endregion
 

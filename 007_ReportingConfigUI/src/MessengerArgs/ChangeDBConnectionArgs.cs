@@ -3,8 +3,6 @@ using GalaSoft.MvvmLight.Command;
 
 using ReportingConfig.ModelsAndContracts;
 using ReportingConfig.Business;
-using ReportingConfig.Business.Contracts;
-using BusinessModels = ReportingConfig.Business.Models;
 
 namespace ReportingConfig.UI.MessengerArgs
 {

@@ -9,7 +9,7 @@ using ReportingConfig.UI.Wrappers;
 using ReportingConfig.ModelsAndContracts.Exceptions;
 using ReportingConfig.UI.Communication;
 using Gurock.SmartInspect;
-using Gurock.SmartInspect.SiAuto;
+using static Gurock.SmartInspect.SiAuto;
 
 namespace ReportingConfig.UI.NorderiaHandling
 {
@@ -17,7 +17,7 @@ namespace ReportingConfig.UI.NorderiaHandling
     /// All state is static: setReportConfigRepository must be called before the repository methods,
     /// and the shared TaskService field is replaced on each call.
     /// </summary>
-    public class NorderiaHandler
+    public partial class NorderiaHandler
     {
         private static IReportConfigRepository reportConfigRepository;
         private static TaskService ts;

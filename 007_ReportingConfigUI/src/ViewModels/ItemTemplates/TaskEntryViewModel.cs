@@ -721,34 +721,34 @@ namespace ReportingConfig.UI.ViewModels.ItemTemplates
         {
             switch (code)
             {
-                case Calendar.CalendarItemCode.CtToday:
+                case Calendar.CalendarItemCode.Today:
                     return RcProperties.CalendarValue_Today;
 
-                case Calendar.CalendarItemCode.CtYesterday:
+                case Calendar.CalendarItemCode.Yesterday:
                     return RcProperties.CalendarValue_Yesterday;
 
-                case Calendar.CalendarItemCode.CtCurrentWeek:
+                case Calendar.CalendarItemCode.CurrentWeek:
                     return RcProperties.CalendarValue_CurrentWeek;
 
-                case Calendar.CalendarItemCode.CtLastWeek:
+                case Calendar.CalendarItemCode.LastWeek:
                     return RcProperties.CalendarValue_LastWeek;
 
-                case Calendar.CalendarItemCode.CtCurrentWorkingWeek:
+                case Calendar.CalendarItemCode.CurrentWorkingWeek:
                     return RcProperties.CalendarValue_CurrentWorkingWeek;
 
-                case Calendar.CalendarItemCode.CtLastWorkingWeek:
+                case Calendar.CalendarItemCode.LastWorkingWeek:
                     return RcProperties.CalendarValue_LastWorkingWeek;
 
-                case Calendar.CalendarItemCode.CtCurrentMonth:
+                case Calendar.CalendarItemCode.CurrentMonth:
                     return RcProperties.CalendarValue_CurrentMonth;
 
-                case Calendar.CalendarItemCode.CtLastMonth:
+                case Calendar.CalendarItemCode.LastMonth:
                     return RcProperties.CalendarValue_LastMonth;
 
-                case Calendar.CalendarItemCode.CtYearCurrent:
+                case Calendar.CalendarItemCode.CurrentYear:
                     return RcProperties.CalendarValue_CurrentYear;
 
-                case Calendar.CalendarItemCode.CtLastYear:
+                case Calendar.CalendarItemCode.LastYear:
                     return RcProperties.CalendarValue_LastYear;
 
                 default:

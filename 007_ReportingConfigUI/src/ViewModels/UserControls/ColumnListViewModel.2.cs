@@ -322,7 +322,7 @@ namespace ReportingConfig.UI.ViewModels.UserControls
         private void OnTaskAdded(TaskAddedArgs task)
         {
             // A task with no calendar range code does not update the stored language.
-            if (task.RangeCode == CalendarItemCode.None)
+            if (task.RangeCode == CalendarItemCode.Custom)
             {
                 return;
             }

@@ -15,7 +15,6 @@ using ReportingConfig.UI.MessengerArgs;
 using ReportingConfig.UI.ViewModels.ItemTemplates;
 using WpfComponentsvaldaNo.ProgressDialog;
 using Task = System.Threading.Tasks.Task;
-using ReportingConfig.UI.UserSecurity;
 using Gurock.SmartInspect;
 using System.Windows.Controls;
 
@@ -224,7 +223,7 @@ namespace ReportingConfig.UI.ViewModels.UserControls
         {
         }
 
-        protected override void RaisePropertyChanged(string propertyName)
+        public override void RaisePropertyChanged(string propertyName)
         {
             base.RaisePropertyChanged(propertyName);
         }

@@ -77,7 +77,7 @@ namespace ReportingConfig.UI.ViewModels.UserControls
         /// </summary>
         public ReportConfigListViewModel(IReportConfigRepository reportConfigRepository)
         {
-            Mapper.CreateMap<ReportConfigDto, ReportConfigEntryViewModel>();
+            AutoMapper.Mapper.CreateMap<ReportConfigDto, ReportConfigEntryViewModel>();
             Messenger.Default.Register<NewReportConfigAddedArgs>(this, OnNewReportConfigAdded);
             Messenger.Default.Register<ReportConfigUpdatedArgs>(this, OnReportConfigUpdated);
             Messenger.Default.Register<ReportConfigDeleteArgs>(this, OnReportConfigDeleteCommand);
@@ -290,7 +290,7 @@ namespace ReportingConfig.UI.ViewModels.UserControls
         /// Every property change on this view model goes through here, so a dirty selected entry
         /// prompts for save or discard whenever the selection or a filter flag is about to change.
         /// </summary>
-        protected override void RaisePropertyChanging(string propertyName)
+        public override void RaisePropertyChanging(string propertyName)
         {
             if (SelectedReportConfig != null && SelectedReportConfig.IsDirty)
             {
@@ -312,7 +312,7 @@ namespace ReportingConfig.UI.ViewModels.UserControls
             base.RaisePropertyChanging(propertyName);
         }
 
-        protected override void RaisePropertyChanged(string propertyName)
+        public override void RaisePropertyChanged(string propertyName)
         {
             // Only a selection change is broadcast; Id -1 with no name tells listeners that
             // nothing is selected.

@@ -221,7 +221,7 @@ namespace ReportingConfig.UI.ViewModels.UserControls
 				IsDirty = true; // because automatic determination of range
 
 				// get range from calendar value
-				if (selectedCalendarValue != null && selectedCalendarValue.Code != CalendarItemCode.CUSTOM_CALENDAR)
+				if (selectedCalendarValue != null && selectedCalendarValue.Code != CalendarItemCode.Custom)
 				{
 					SelectedRange = CalendarParser.GetRange(selectedCalendarValue.Code); 
 				}
@@ -522,7 +522,7 @@ namespace ReportingConfig.UI.ViewModels.UserControls
 			{
 				// Editable needs both an execution mode of at least ADMIN_RU and the flag set by
 				// task selection; the setter only stores the flag.
-				return ExecutionModusSpecifier.ExecModus >= ExecutionModus.ADMIN_RU && isEditable;
+				return ExecutionModusSpecifier.ExecModus >= ExecutionModus.ADMIN && isEditable;
 			}
 			set
 			{
@@ -760,7 +760,7 @@ namespace ReportingConfig.UI.ViewModels.UserControls
 				PasswordSecured.Dispose();
 		}
 
-		protected override void RaisePropertyChanged(string propertyName)
+		public override void RaisePropertyChanged(string propertyName)
 		{
 			base.RaisePropertyChanged(propertyName);
 
@@ -1528,22 +1528,22 @@ namespace ReportingConfig.UI.ViewModels.UserControls
 		private void LoadCalendarValues()
 		{
 			CalendarValues.Clear();
-			CalendarValues.Add(new CalendarItem(RcLocalization.CalendarValue_Today, CalendarItemCode.TODAY));
-			CalendarValues.Add(new CalendarItem(RcLocalization.CalendarValue_Yesterday, CalendarItemCode.YESTERDAY));
+			CalendarValues.Add(new CalendarItem(RcLocalization.CalendarValue_Today, CalendarItemCode.Today));
+			CalendarValues.Add(new CalendarItem(RcLocalization.CalendarValue_Yesterday, CalendarItemCode.Yesterday));
 			// The empty CUSTOM_CALENDAR items act as separators between groups, so lookups by code
 			// must not treat them as real ranges.
-			CalendarValues.Add(new CalendarItem(string.Empty, CalendarItemCode.CUSTOM_CALENDAR));
-			CalendarValues.Add(new CalendarItem(RcLocalization.CalendarValue_CurrentWeek, CalendarItemCode.CURRENT_WEEK));
-			CalendarValues.Add(new CalendarItem(RcLocalization.CalendarValue_LastWeek, CalendarItemCode.LAST_WEEK));
-			CalendarValues.Add(new CalendarItem(string.Empty, CalendarItemCode.CUSTOM_CALENDAR));
-			CalendarValues.Add(new CalendarItem(RcLocalization.CalendarValue_CurrentWorkingWeek, CalendarItemCode.CURRENT_WORKING_WEEK));
-			CalendarValues.Add(new CalendarItem(RcLocalization.CalendarValue_LastWorkingWeek, CalendarItemCode.LAST_WORKING_WEEK));
-			CalendarValues.Add(new CalendarItem(string.Empty, CalendarItemCode.CUSTOM_CALENDAR));
-			CalendarValues.Add(new CalendarItem(RcLocalization.CalendarValue_CurrentMonth, CalendarItemCode.CURRENT_MONTH));
-			CalendarValues.Add(new CalendarItem(RcLocalization.CalendarValue_LastMonth, CalendarItemCode.LAST_MONTH));
-			CalendarValues.Add(new CalendarItem(string.Empty, CalendarItemCode.CUSTOM_CALENDAR));
-			CalendarValues.Add(new CalendarItem(RcLocalization.CalendarValue_CurrentYear, CalendarItemCode.CURRENT_YEAR));
-			CalendarValues.Add(new CalendarItem(RcLocalization.CalendarValue_LastYear, CalendarItemCode.LAST_YEAR));
+			CalendarValues.Add(new CalendarItem(string.Empty, CalendarItemCode.Custom));
+			CalendarValues.Add(new CalendarItem(RcLocalization.CalendarValue_CurrentWeek, CalendarItemCode.CurrentWeek));
+			CalendarValues.Add(new CalendarItem(RcLocalization.CalendarValue_LastWeek, CalendarItemCode.LastWeek));
+			CalendarValues.Add(new CalendarItem(string.Empty, CalendarItemCode.Custom));
+			CalendarValues.Add(new CalendarItem(RcLocalization.CalendarValue_CurrentWorkingWeek, CalendarItemCode.CurrentWorkingWeek));
+			CalendarValues.Add(new CalendarItem(RcLocalization.CalendarValue_LastWorkingWeek, CalendarItemCode.LastWorkingWeek));
+			CalendarValues.Add(new CalendarItem(string.Empty, CalendarItemCode.Custom));
+			CalendarValues.Add(new CalendarItem(RcLocalization.CalendarValue_CurrentMonth, CalendarItemCode.CurrentMonth));
+			CalendarValues.Add(new CalendarItem(RcLocalization.CalendarValue_LastMonth, CalendarItemCode.LastMonth));
+			CalendarValues.Add(new CalendarItem(string.Empty, CalendarItemCode.Custom));
+			CalendarValues.Add(new CalendarItem(RcLocalization.CalendarValue_CurrentYear, CalendarItemCode.CurrentYear));
+			CalendarValues.Add(new CalendarItem(RcLocalization.CalendarValue_LastYear, CalendarItemCode.LastYear));
 		}
 
 		#endregion

@@ -14,7 +14,6 @@ using ReportingConfig.ModelsAndContracts.Contracts;
 using ReportingConfig.ModelsAndContracts.ModelsDto;
 using ReportingConfig.ModelsAndContracts.Properties;
 
-using ReportingConfig.ModelsAndContracts.ResultObjects;
 using ReportingConfig.UI.MessengerArgs;
 using ReportingConfig.UI.ViewModels.ItemTemplates;
 

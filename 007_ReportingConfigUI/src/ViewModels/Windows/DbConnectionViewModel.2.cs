@@ -129,7 +129,7 @@ namespace ReportingConfig.UI.ViewModels.Windows
 
         public string Version
         {
-            get { return @"v" + ProductInfo.Version; }
+            get { return @"v" + ProductInfo.ReportingConfigVersion; }
         }
 
         public SecureString PasswordSecured

@@ -164,10 +164,10 @@ namespace ReportingConfig.UI.ViewModels.Windows
 		{
 			Messenger.Default.Send(new AboutArgs
 			                       	{
-										Version = ProductInfo.Version,
+										Version = ProductInfo.ReportingConfigVersion,
 										ReportingEngineVersion = ProductInfo.ReportingEngineVersion,
 										ReportingGeneratorVersion = ProductInfo.ReportingGeneratorVersion,
-			                       		ReportingServicesVersion = ProductInfo.ReportingServicesVersion
+			                       		ReportingServicesVersion = ProductInfo.ReportingServicesFileVersionInfo
 			                       	});
 		}
 

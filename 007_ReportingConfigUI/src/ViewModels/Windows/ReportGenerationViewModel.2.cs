@@ -7,7 +7,6 @@ namespace ReportingConfig.UI.ViewModels.Windows
     using System.Linq;
     using System.Threading.Tasks;
     using System.Windows;
-    using ReportingConfig.Business.Dto;
     using ReportingConfig.Calendar;
     using ReportingConfig.ModelsAndContracts;
     using ReportingConfig.ModelsAndContracts.Contracts;
@@ -15,7 +14,6 @@ namespace ReportingConfig.UI.ViewModels.Windows
     using ReportingConfig.ModelsAndContracts.ModelsDto;
     using ReportingConfig.ModelsAndContracts.Properties;
     using ReportingConfig.UI.Communication;
-    using ReportingConfig.UI.Converter;
     using ReportingConfig.UI.Enums;
     using ReportingConfig.UI.MessengerArgs;
     using ReportingConfig.UI.ViewModels.ItemTemplates;
@@ -531,7 +529,7 @@ namespace ReportingConfig.UI.ViewModels.Windows
                 CustomNamePrefix = string.Empty,
                 TaskEmailSubject = taskName,
                 NameInTaskPlanner = taskName,
-                RangeCode = CalendarItemCode.CurrentDay,
+                RangeCode = CalendarItemCode.Today,
                 CreationDate = DateTime.Today,
                 Range = "DayInHours",
                 ReportId = this.reportId,
@@ -717,7 +715,7 @@ namespace ReportingConfig.UI.ViewModels.Windows
                     CustomNamePrefix = string.Empty,
                     TaskEmailSubject = taskName,
                     NameInTaskPlanner = taskName,
-                    RangeCode = CalendarItemCode.CurrentDay,
+                    RangeCode = CalendarItemCode.Today,
                     CreationDate = DateTime.Today,
                     Range = "DayInHours",
                     ReportId = this.reportId,
@@ -740,7 +738,7 @@ namespace ReportingConfig.UI.ViewModels.Windows
                 CustomNamePrefix = string.Empty,
                 TaskEmailSubject = task.TaskEmailSubject,
                 NameInTaskPlanner = task.NameInTaskPlanner,
-                RangeCode = CalendarItemCode.CurrentDay,
+                RangeCode = CalendarItemCode.Today,
                 CreationDate = DateTime.Today,
                 Range = "DayInHours",
                 ReportId = this.reportId,

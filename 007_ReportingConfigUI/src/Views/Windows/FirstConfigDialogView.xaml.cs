@@ -1,7 +1,6 @@
 using Gurock.SmartInspect;
 using ReportingConfig.UI.Enums;
 using ReportingConfig.UI.HelpClasses;
-using ReportingConfig.UI.ViewModels.Base;
 using ReportingConfig.UI.ViewModels.Windows;
 using ReportingConfig.UI.Views.Windows;
 using static Gurock.SmartInspect.SiAuto;

@@ -132,7 +132,7 @@ namespace ReportingConfig.UI.Views.Windows
                 // Without the application-wide "Locator" resource no pending action is resumed,
                 // but the credentials are still kept.
                 if (locator == null) return;
-                if (args.Action == NorderiaTaskAction.DEFAULT)
+                if (args.Action == NorderiaTaskAction.LOAD)
                 {
                     locator.ReportGenerationVM.LoadData(0);
                 }

@@ -11,7 +11,6 @@ namespace ReportingConfig.UI.Views.Windows
 
     using GalaSoft.MvvmLight.Messaging;
 
-    using ReportingConfig.Business.BusinessLogic.Caching;
     using ReportingConfig.ModelsAndContracts;
     using ReportingConfig.UI.MessengerArgs;
     using System.Windows.Controls;

@@ -77,22 +77,22 @@ namespace ReportingConfig.UI.Views.Windows
 
             switch (task.SelectedCalendarValue.Code)
             {
-                case CalendarItemCode.YESTERDAY:
+                case CalendarItemCode.Yesterday:
                     now = now.AddDays(-1);
                     break;
-                case CalendarItemCode.THIS_WEEK:
+                case CalendarItemCode.CurrentWeek:
                     now = now.AddDays(firstToSunday); // end date
                     break;
-                case CalendarItemCode.LAST_WEEK:
+                case CalendarItemCode.LastWeek:
                     now = now.AddDays(firstToSunday - 7); // end date
                     break;
-                case CalendarItemCode.WEEK_TO_SUNDAY:
+                case CalendarItemCode.CurrentWorkingWeek:
                     now = now.AddDays(lastToSunday); // end date
                     break;
-                case CalendarItemCode.LAST_WEEK_TO_SUNDAY:
+                case CalendarItemCode.LastWorkingWeek:
                     now = now.AddDays(lastToSunday - 7); // end date
                     break;
-                case CalendarItemCode.MONTH:
+                case CalendarItemCode.CurrentMonth:
                     // First of the month plus one month minus one day gives the month's last day.
                     // Example: from 15 Mar it gives 31 Mar, and LAST_MONTH gives the last day of
                     // February.
@@ -100,27 +100,21 @@ namespace ReportingConfig.UI.Views.Windows
                     dtAuxMonth1 = dtAuxMonth1.AddMonths(1);
                     now = dtAuxMonth1.AddDays(-1); // end date
                     break;
-                case CalendarItemCode.LAST_MONTH:
+                case CalendarItemCode.LastMonth:
                     var dtAuxMonth2 = new DateTime(now.Year, now.Month, 1);
                     now = dtAuxMonth2.AddDays(-1); // end date
                     break;
-                case CalendarItemCode.YEAR:
+                case CalendarItemCode.CurrentYear:
                     var dtAuxYear1 = new DateTime(now.Year, 1, 1);
                     dtAuxYear1 = dtAuxYear1.AddYears(1);
                     now = dtAuxYear1.AddDays(-1); // end date
                     break;
-                case CalendarItemCode.LAST_YEAR:
+                case CalendarItemCode.LastYear:
                     var dtAuxYear2 = new DateTime(now.Year, 1, 1);
                     now = dtAuxYear2.AddDays(-1); // end date
                     break;
                 // These codes keep today as the end date.
-                case CalendarItemCode.TODAY:
-                    break;
-                case CalendarItemCode.FROM_TO_YESTERDAY:
-                    break;
-                case CalendarItemCode.LAST_MONTH_TO_TODAY:
-                    break;
-                case CalendarItemCode.LAST_YEAR_TO_TODAY:
+                case CalendarItemCode.Today:
                     break;
             }
 
