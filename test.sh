@@ -4,6 +4,8 @@
 set -uo pipefail
 cd "$(dirname "$0")"
 export MONO_IOMAP=all
+# PostgreSQL with a test database and its ODBC driver, for the ReportingServices tests (installs them if missing; needs root).
+bash .ci/services.sh
 dotnet build ReportingSuite.slnx 2>&1 | tail -n 5
 build=${PIPESTATUS[0]}
 if [ "$build" -ne 0 ]; then

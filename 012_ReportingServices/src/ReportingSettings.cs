@@ -972,8 +972,8 @@ namespace ReportingServices
                     return;
                 }
                 
-                // The subkey opened is "Report" followed by the node's Tag.
-                RegistryKey registryReportKey = registryKey.OpenSubKey("Report" + this.treeViewReports.SelectedNode.Tag, true);
+                // The subkey opened is the node's Tag, the name Load and Save use.
+                RegistryKey registryReportKey = registryKey.OpenSubKey(this.treeViewReports.SelectedNode.Tag.ToString(), true);
                 // A DWord 1 in RunNow is the request for the report to run at once.
                 registryReportKey.SetValue("RunNow", 1, RegistryValueKind.DWord);
                 MessageBox.Show("Report has been scheduled for execution", "valdaNo Reporting Services", MessageBoxButtons.OK, MessageBoxIcon.Information);

@@ -15,6 +15,7 @@ using System.Windows.Forms;
 using Gurock.SmartInspect;
 using Microsoft.Win32;
 using SharedExtensions;
+using Trace;
 
 namespace ReportingServices.Service
 {
@@ -234,6 +235,7 @@ namespace ReportingServices.Service
 					if (SQLQuery.DataReader != null && Query.Type == "Query") Tracing.Default.LogDataTable(Level.Message, "ReportingServices::Report:ExecuteQueries:SQL query executed: " + Query.SQL.Substring(0, Math.Min(30, Query.SQL.Length)) + "...", DataTable);
 					if (SQLQuery.DataReader != null && Query.Type == "Procedure") Tracing.Default.LogDataTable(Level.Message, "ReportingServices::Report:ExecuteQueries:SQL procedure executed: " + Query.SQL.Substring(0, Math.Min(30, Query.SQL.Length)) + "...", DataTable);
 					Tracing.Default.LogString(Level.Message, "ReportingServices::Report:ExecuteQueries:Adding result to global cache with id", Name + Query.OriginalName);
+					Globals.ReportsCache.Add(Name + Query.OriginalName, DataTable, DateTimeOffset.MaxValue);
 					Tracing.Default.LogString(Level.Message, "ReportingServices::Report:ExecuteQueries:Executing internal export filters", ExportFilter);
 					using (StreamWriter StreamWriter = new StreamWriter(Path, false, System.Text.Encoding.UTF8))
 					{

@@ -48,6 +48,7 @@ namespace ReportingConfig.UI.ViewModels.UserControls
       Messenger.Default.Register<NewCallerFilterAddedArgs>(this, OnNewCallerFilterAdded);
       Messenger.Default.Register<ReportConfigCancelChangesArgs>(this, OnReportConfigCancelChanges);
       Messenger.Default.Register<CallerFilterDeleteArgs>(this, OnCallerFilterDelete);
+      Messenger.Default.Register<ReportConfigSaveArgs>(this, OnReportConfigSave);
     }
 
     public int ReportId

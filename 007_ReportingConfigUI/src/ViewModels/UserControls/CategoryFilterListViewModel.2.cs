@@ -57,6 +57,7 @@ namespace ReportingConfig.UI.ViewModels.UserControls
             Messenger.Default.Register<CategoryFiltersSaveArgs>(this, OnCategoryFiltersSave);
             Messenger.Default.Register<ReportConfigIgnoreChangesArgs>(this, OnReportConfigIgnoreChanges);
             Messenger.Default.Register<ReportConfigCancelChangesArgs>(this, OnReportConfigCancelChanges);
+            Messenger.Default.Register<ReportConfigSaveArgs>(this, OnReportConfigSave);
         }
 
         #endregion

@@ -58,6 +58,7 @@ namespace ReportingConfig.UI.ViewModels.UserControls
             Messenger.Default.Register<CustomFiltersSaveArgs>(this, OnCustomFiltersSave);
             Messenger.Default.Register<ReportConfigIgnoreChangesArgs>(this, OnReportConfigIgnoreChanges);
             Messenger.Default.Register<ReportConfigCancelChangesArgs>(this, OnReportConfigCancelChanges);
+            Messenger.Default.Register<ReportConfigSaveArgs>(this, OnReportConfigSave);
         }
 
         /// <summary>

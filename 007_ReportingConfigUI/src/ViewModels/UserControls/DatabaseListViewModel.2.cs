@@ -44,6 +44,7 @@ namespace ReportingConfig.UI.ViewModels.UserControls
             Messenger.Default.Register<DatabasesSaveArgs>(this, OnDatabasesSave);
             Messenger.Default.Register<ReportConfigIgnoreChangesArgs>(this, OnReportConfigIgnoreChanges);
             Messenger.Default.Register<ReportConfigCancelChangesArgs>(this, OnReportConfigCancelChanges);
+            Messenger.Default.Register<ReportConfigSaveArgs>(this, OnReportConfigSave);
         }
 
 #region Properties

@@ -52,6 +52,7 @@ namespace ReportingConfig.UI.ViewModels.UserControls
             Messenger.Default.Register<EmployeesSaveArgs>(this, OnEmployeesSave);
             Messenger.Default.Register<ReportConfigIgnoreChangesArgs>(this, OnReportConfigIgnoreChanges);
             Messenger.Default.Register<ReportConfigCancelChangesArgs>(this, OnReportConfigCancelChanges);
+            Messenger.Default.Register<ReportConfigSaveArgs>(this, OnReportConfigSave);
         }
 
         #region Binding properties

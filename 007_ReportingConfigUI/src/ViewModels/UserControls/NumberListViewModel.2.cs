@@ -48,6 +48,7 @@ namespace ReportingConfig.UI.ViewModels.UserControls
             // saving and canceling
             Messenger.Default.Register<NumbersSaveArgs>(this, OnNumbersSave);
             Messenger.Default.Register<ReportConfigCancelChangesArgs>(this, OnReportConfigCancelChanges);
+            Messenger.Default.Register<ReportConfigSaveArgs>(this, OnReportConfigSave);
         }
 
         #endregion

@@ -59,6 +59,7 @@ namespace ReportingConfig.UI.ViewModels.UserControls
             Messenger.Default.Register<ReportConfigCancelChangesArgs>(this, OnReportConfigCancelChanges);
             Messenger.Default.Register<NewProjectFilterAddedArgs>(this, OnNewProjectFilterAdded);
             Messenger.Default.Register<ProjectFilterDeleteArgs>(this, OnProjectFilterDelete);
+            Messenger.Default.Register<ReportConfigSaveArgs>(this, OnReportConfigSave);
         }
 
         public int ReportId

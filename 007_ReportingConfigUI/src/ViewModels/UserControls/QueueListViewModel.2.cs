@@ -51,6 +51,7 @@ namespace ReportingConfig.UI.ViewModels.UserControls
             Messenger.Default.Register<QueueNumbersSaveArgs>(this, OnQueueNumbersSave);
             Messenger.Default.Register<ReportConfigIgnoreChangesArgs>(this, OnReportConfigIgnoreChanges);
             Messenger.Default.Register<ReportConfigCancelChangesArgs>(this, OnReportConfigCancelChanges);
+            Messenger.Default.Register<ReportConfigSaveArgs>(this, OnReportConfigSave);
         }
 
         public ObservableCollection<QueueEntryViewModel> Queues

@@ -52,6 +52,7 @@ namespace ReportingConfig.UI.ViewModels.UserControls
             Messenger.Default.Register<VelvodexGroupsSaveArgs>(this, OnVelvodexGroupsSave);
             Messenger.Default.Register<ReportConfigIgnoreChangesArgs>(this, OnReportConfigIgnoreChanges);
             Messenger.Default.Register<ReportConfigCancelChangesArgs>(this, OnReportConfigCancelChanges);
+            Messenger.Default.Register<ReportConfigSaveArgs>(this, OnReportConfigSave);
         }
 
         #region Binding properties

@@ -23,7 +23,7 @@ namespace ReportingConfig.UI.Views.UserControls
 
                 // The cast needs a "Locator" resource of type ViewModelLocator in the application
                 // resources. Otherwise construction throws.
-                ViewModel = ((ViewModelLocator)Application.Current.Resources["Locator"]).VelvodexGroupsVM;
+                ViewModel = ((ViewModelLocator)Application.Current.Resources["Locator"]).EmployeesVM;
                 // Subscribed after ViewModel is assigned, so handlers attach to this view model.
                 ViewModel.WorkStarted += WorkStarted;
                 ViewModel.WorkEnded += WorkEnded;

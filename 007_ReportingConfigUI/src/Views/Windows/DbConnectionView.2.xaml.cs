@@ -88,6 +88,15 @@ namespace ReportingConfig.UI.Views.Windows
                this.Close();
           }
 
+          /// <summary>
+          /// The password never goes through a binding: the box hands its SecureString to the view
+          /// model, which reads it on Connect.
+          /// </summary>
+          private void TxtPassword_OnPasswordChanged(object sender, RoutedEventArgs e)
+          {
+               ((DbConnectionViewModel)DataContext).PasswordSecured = ((PasswordBox)e.OriginalSource).SecurePassword;
+          }
+
           private void BtnCancel_Click(object sender, RoutedEventArgs e)
           {
                this.Close();

@@ -39,6 +39,15 @@ namespace ReportingConfig.UI.Views.Windows
 
         #region Methods
 
+        /// <summary>
+        /// The password never goes through a binding: the box hands its SecureString to the view
+        /// model, which reads it on Save.
+        /// </summary>
+        private void TxtPassword_OnPasswordChanged(object sender, RoutedEventArgs e)
+        {
+            ((ViewModels.Windows.MailServerViewModel)DataContext).PasswordSecured = ((System.Windows.Controls.PasswordBox)sender).SecurePassword;
+        }
+
         private void BtnCancel_Click(object sender, RoutedEventArgs e)
         {
             this.Close();

@@ -128,6 +128,7 @@ namespace ReportingConfig.UI.Views.Windows
 
         private void AskForNorderiaUserCredentials(AskForNorderiaUserCredentialsArgs args)
         {
+            new NorderiaCredentialsView(args) { Owner = this }.ShowDialog();
         }
 
         private void OnAbout(AboutArgs applicationArgs)

@@ -25,6 +25,12 @@ namespace ReportingConfig.UI.Views.Windows
             ViewModel = (ReportGenerationViewModel)DataContext;
             ViewModel.WorkStarted += WorkStarted;
             ViewModel.WorkEnded += WorkEnded;
+            // Data-protection reports (their types name Employee, Customer or Retention, as
+            // ReportingService tells them apart) have one task, edited in their own panel.
+            var reportType = ((ReportGenerationViewModel)ViewModel).ReportType;
+            var isDataProtection = reportType.Contains("Employee") || reportType.Contains("Customer") || reportType.Contains("Retention");
+            DataProtectionPanel.Visibility = isDataProtection ? Visibility.Visible : Visibility.Collapsed;
+            TaskPanel.Visibility = TasksListView.Visibility = isDataProtection ? Visibility.Collapsed : Visibility.Visible;
             Messenger.Default.Register<TaskSchedulerShowArgs>(this, OnTaskSchedulerShow);
             Messenger.Default.Register<TaskSchedulerEditArgs>(this, OnTaskSchedulerEdit);
             Messenger.Default.Register<AskForNorderiaUserCredentialsArgs>(this, OnAskForNorderiaUserCredentials);
@@ -49,6 +55,8 @@ namespace ReportingConfig.UI.Views.Windows
 
         private void OnAskForNorderiaUserCredentials(AskForNorderiaUserCredentialsArgs args)
         {
+            var win = new NorderiaCredentialsView(args) { Owner = this };
+            win.ShowDialog();
         }
 
         private void OnTaskSchedulerEdit(TaskSchedulerEditArgs trigger)

@@ -1,0 +1,9 @@
+namespace Extensions
+{
+    using System.Collections.Concurrent;
+
+
+    public class ConcurrentQueueEx<T> : ConcurrentQueue<T>
+    {
+    }
+}
