@@ -25,8 +25,15 @@ namespace ReportingConfig.UI.Tests
             // forwards to System.dll, so the load is answered with System.dll.
             AppDomain.CurrentDomain.AssemblyResolve += (sender, args) =>
                 new AssemblyName(args.Name).Name == "PresentationCore" ? typeof(ICommand).Assembly : null;
-            // Mono's Dispatcher.BeginInvoke is not implemented; the messenger would queue its clean-up there on the
-            // first registration, so it is marked as queued.
+            MarkMessengerCleanupQueued();
+        }
+
+        /// <summary>
+        /// Mono's Dispatcher.BeginInvoke is not implemented; the default messenger would queue its clean-up there
+        /// on the first registration, so it is marked as queued.
+        /// </summary>
+        internal static void MarkMessengerCleanupQueued()
+        {
             var messenger = Type.GetType("GalaSoft.MvvmLight.Messaging.Messenger, GalaSoft.MvvmLight");
             messenger.GetField("_isCleanupRegistered", BindingFlags.NonPublic | BindingFlags.Instance)
                 .SetValue(messenger.GetProperty("Default").GetValue(null), true);

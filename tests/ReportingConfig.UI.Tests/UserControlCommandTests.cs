@@ -6,8 +6,10 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Input;
+using GalaSoft.MvvmLight.Messaging;
 using ReportingConfig.Business.Repositories;
 using ReportingConfig.UI.Configuration;
+using ReportingConfig.UI.MessengerArgs;
 using ReportingConfig.UI.ViewModels.ItemTemplates;
 using ReportingConfig.UI.ViewModels.UserControls;
 using ReportingConfig.UI.ViewModels.Windows;
@@ -21,7 +23,7 @@ namespace ReportingConfig.UI.Tests
     /// their real view models and the repository. No SQL Server listens at the connection the repository is given,
     /// and ReportingServices is the fake endpoint on 127.0.0.1.
     /// </summary>
-    public class UserControlCommandTests
+    public class UserControlCommandTests : IDisposable
     {
         // The configurator's connection string (DbConnectionViewModel), pointed at a port on this machine where no SQL Server listens.
         private const string UnreachableDb =
@@ -32,9 +34,22 @@ namespace ReportingConfig.UI.Tests
 
         public UserControlCommandTests()
         {
+            FreshMessenger();
             // The view models continue on the context they were called from, as on the UI thread.
             SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
             repository.SetConnectionString(UnreachableDb);
+        }
+
+        public void Dispose()
+        {
+            FreshMessenger();
+        }
+
+        /// <summary>Each test runs with a messenger no view model of another test still listens to.</summary>
+        private static void FreshMessenger()
+        {
+            Messenger.Reset();
+            MonoWpfLoading.MarkMessengerCleanupQueued();
         }
 
         private static void Execute(object viewModel, string command)
@@ -157,6 +172,18 @@ namespace ReportingConfig.UI.Tests
             entry.RetentionPeriod = 12;
 
             AssertSaveFailsAtTheDatabaseAndKeepsTheEdit(list, () => list.IsDirty, () => Execute(list, "SaveCommand"));
+        }
+
+        [Fact]
+        public void DataProtection_SelectingItsReport_LoadsItsTaskFromTheDatabase()
+        {
+            var panel = new DataProtectionDeleteViewModel(repository);
+            var report = new ReportConfigEntryViewModel(repository) { ReportConfigId = 20, Type = "Delete Employee-Data" };
+
+            var failure = Assert.Throws<TargetInvocationException>(() => Messenger.Default.Send(new SelectedReportChangingArgs { NewReport = report }));
+
+            Assert.IsType<SqlException>(Assert.IsType<EntityException>(failure.InnerException).InnerException);
+            Assert.Equal("Delete Employee-Data", panel.ReportType);
         }
 
         [Fact]

@@ -7,7 +7,6 @@ using System.Linq;
 using System.Net;
 using System.Reflection;
 using System.Threading;
-using System.Windows.Input;
 using Gurock.SmartInspect;
 using ReportingConfig.Business.Repositories;
 using ReportingConfig.UI.Configuration;
@@ -35,12 +34,6 @@ namespace ReportingConfig.UI.Tests
 
         public WindowCommandTests()
         {
-            // RelayCommand names ICommand by its WPF home; MVVM Light's messenger cleanup needs a dispatcher.
-            AppDomain.CurrentDomain.AssemblyResolve += (sender, args) =>
-                new AssemblyName(args.Name).Name == "PresentationCore" ? typeof(ICommand).Assembly : null;
-            var messenger = Type.GetType("GalaSoft.MvvmLight.Messaging.Messenger, GalaSoft.MvvmLight");
-            messenger.GetField("_isCleanupRegistered", BindingFlags.NonPublic | BindingFlags.Instance)
-                .SetValue(messenger.GetProperty("Default").GetValue(null), true);
             SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
 
             ExecutionModusSpecifier.ServerName = "127.0.0.1";
