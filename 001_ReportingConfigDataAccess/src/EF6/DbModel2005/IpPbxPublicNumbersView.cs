@@ -1,14 +1,9 @@
 namespace ReportingConfig.DataAccess.EF6.DbModel2005
 {
+    /// <summary>
+    /// Named only as a type by ReportConfigContext2005; nothing here reads its columns.
+    /// </summary>
     public class IpPbxPublicNumbersView
     {
-        public int PublicNumberID { get; set; }
-        /// <summary>
-        /// InternalNumberID is not nullable, so each public number row refers to exactly one
-        /// internal number.
-        /// </summary>
-        public int InternalNumberID { get; set; }
-        public string Number { get; set; }
-        public bool Hide { get; set; }
     }
 }
