@@ -203,6 +203,22 @@ namespace ReportingConfig.UI.Tests
         }
 
         [Fact]
+        public void TaskTriggers_RowDelete_RemovesTheTriggerAndMarksTheTriggersDirty()
+        {
+            var task = new TaskViewModel(repository);
+            var daily = new Wrappers.Trigger(new Microsoft.Win32.TaskScheduler.DailyTrigger());
+            var weekly = new Wrappers.Trigger(new Microsoft.Win32.TaskScheduler.WeeklyTrigger());
+            task.Triggers.Add(daily);
+            task.Triggers.Add(weekly);
+
+            // What the trigger row's delete button in TaskView sends.
+            Messenger.Default.Send(new DeleteTriggerArgs { Trigger = daily });
+
+            Assert.Equal(new[] { weekly }, task.Triggers);
+            Assert.True(task.IsTriggerDirty);
+        }
+
+        [Fact]
         public void ReportGeneration_GenerateReport_RequestsTheSelectedTaskFromReportingServices()
         {
             ExecutionModusSpecifier.ServerName = "127.0.0.1";

@@ -108,6 +108,23 @@ namespace ReportingConfig.UI.Views.UserControls
         }
 
         /// <summary>
+        /// The password never goes through a binding: the box hands its SecureString to the view
+        /// model, which passes it on as the report's PDF password when the task is saved.
+        /// </summary>
+        private void PasswordBox_OnPasswordChanged(object sender, RoutedEventArgs e)
+        {
+            ((TaskViewModel)ViewModel).PasswordSecured = ((System.Windows.Controls.PasswordBox)e.OriginalSource).SecurePassword;
+        }
+
+        /// <summary>
+        /// The row's delete button removes its trigger from the task's trigger list.
+        /// </summary>
+        private void BtnDeleteTrigger_OnClick(object sender, RoutedEventArgs e)
+        {
+            Messenger.Default.Send(new DeleteTriggerArgs { Trigger = (Wrappers.Trigger)((Button)sender).DataContext });
+        }
+
+        /// <summary>
         /// Pushes each keystroke to the bound source instead of waiting for focus loss.
         /// </summary>
         private void TextBoxBase_OnTextChanged(object sender, TextChangedEventArgs e)
