@@ -258,15 +258,18 @@ namespace ReportingConfig.DataAccess
                     context.ColumnPositions.Where(col => col.ReportType_ID == reportTypeID).OrderBy(c => c.Column_ID).ToList();
 
                 List<ColumnDto> columns = Mapper.Map<List<ColumnName>, List<ColumnDto>>(queryResultsNames);
-                List<int> changedPosList = queryResultsPostions.Select(tcp => tcp.Position).ToList();
+                List<int> changedPosList = queryResultsPostions
+                    .Where(tcp => queryResultsNames.Any(n => n.Column_ID == tcp.Column_ID))
+                    .Select(tcp => tcp.Position).ToList();
 
                 int i = 0;
                 foreach (var column in columns)
                 {
                     // Names and positions are paired by index, both sorted by Column_ID, so each
                     // named column needs exactly one position row for this report type. Fewer
-                    // positions than names throws ArgumentOutOfRangeException, and extra or
-                    // missing rows shift the pairing. Example: names for columns 3, 5 and 9 with
+                    // positions than names throws ArgumentOutOfRangeException, and missing rows
+                    // shift the pairing. Position rows of columns without a name in this language
+                    // are skipped. Example: names for columns 3, 5 and 9 with
                     // positions 2, 0 and 1 come back in the order 5, 9, 3.
                     column.Position = changedPosList[i++];
                 }
