@@ -153,9 +153,8 @@ namespace ReportingConfig.DataAccess
                         lastCallDate =
                             callHistory.First()
                                 .Runs.OrderByDescending(r => r.Run_ID)
-                                .ToList()
-                                .First()
-                                .CallDate;
+                                .Select(r => r.CallDate)
+                                .FirstOrDefault() ?? string.Empty;
                     }
 
 
