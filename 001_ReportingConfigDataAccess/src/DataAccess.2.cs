@@ -336,14 +336,18 @@ namespace ReportingConfig.DataAccess
         }
 
         /// <summary>
-        /// Returns the queue with its selection flag set for this report. The Queue_ID read on the
-        /// result below relies on a queue with this id being found.
+        /// Returns the queue with its selection flag set for this report, or null when no queue
+        /// with this id is found.
         /// </summary>
         public QueueDto GetQueueInReportById(int reportId, int queueId)
         {
             using (var db = new ReportConfigContext2005(this.connectionString))
             {
                 var flatenQueue = Mapper.Map<Queue, QueueDto>(db.Queues.FirstOrDefault(q => q.Queue_ID == queueId));
+                if (flatenQueue == null)
+                {
+                    return null;
+                }
                 // check if all queuenumbers are selected
                 if (db.QNumbers.Where(qn => qn.ReportConfigs.Select(r => r.ReportConfig_ID).Contains(reportId)).Select(qn => qn.Queue_ID).ToList().Contains(flatenQueue.Queue_ID))
                 {
