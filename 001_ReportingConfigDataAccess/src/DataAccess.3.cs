@@ -116,8 +116,7 @@ namespace ReportingConfig.DataAccess
                         }
                         
                         // reference to the language
-                        var languageToDelete = context.Languages.FirstOrDefault(l => l.Language_ID == 1);
-                        if (languageToDelete != null)
+                        foreach (var languageToDelete in reportToDelete.Languages.ToList())
                         {
                             reportToDelete.Languages.Remove(languageToDelete);
                         }
