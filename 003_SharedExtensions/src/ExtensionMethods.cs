@@ -6,6 +6,7 @@ using System.Globalization;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Net;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 using System.Text;
@@ -229,7 +230,7 @@ namespace SharedExtensions
 
         for (int Column = 0; Column < Table.Columns.Count; Column++)
         {
-          Builder.Append(@"<td>" + Table.Rows[Row][Column] + @"</td>");
+          Builder.Append(@"<td>" + WebUtility.HtmlEncode(Convert.ToString(Table.Rows[Row][Column])) + @"</td>");
         }
 
         Builder.Append(@"</tr>");
@@ -376,7 +377,7 @@ namespace SharedExtensions
 
     public static bool IsURL(this string value)
     {
-      return Regex.IsMatch(value, @"[a-z0-9!#$%&'*+/=?^_`{|}~-]+(?:\.[a-z0-9!#$%&'*+/=?^_`{|}~-]+)*@(?:[a-z0-9](?:[a-z0-9-]*[a-z0-9])?\.)+[a-z0-9](?:[a-z0-9-]*[a-z0-9])?", RegexOptions.IgnoreCase);
+      return Regex.IsMatch(value, @"\A(?:https?://)?(?:[a-z0-9](?:[a-z0-9-]*[a-z0-9])?\.)+[a-z0-9](?:[a-z0-9-]*[a-z0-9])?(?::\d+)?(?:[/?#]\S*)?\z", RegexOptions.IgnoreCase);
     }
 
     public static bool IsTrigger(this string value)
