@@ -20,7 +20,8 @@ namespace SharedExtensions
         AutoResetEvent Handle = new AutoResetEvent(false);
         WaitHandles[thread] = Handle;
 
-        Handle.WaitOne(millisecondsTimeout);
+        if (!Volatile.Read(ref ProcessFinished))
+          Handle.WaitOne(millisecondsTimeout);
 
         WaitHandles.TryRemove(thread, out AutoResetEvent Result);
       }
