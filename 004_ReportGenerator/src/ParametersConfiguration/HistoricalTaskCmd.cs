@@ -27,7 +27,7 @@ namespace ReportGenerator.ParametersConfiguration
         // provide information about the design-time container.
         public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)
         {
-            if (sourceType == typeof (HistoricalTaskCmd))
+            if (sourceType == typeof (string) || sourceType == typeof (HistoricalTaskCmd))
             {
                 return true;
             }
