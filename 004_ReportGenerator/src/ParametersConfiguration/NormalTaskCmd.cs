@@ -22,7 +22,7 @@ namespace ReportGenerator.ParametersConfiguration
         // provide information about the design-time container.
         public override bool CanConvertFrom(ITypeDescriptorContext context, System.Type sourceType)
         {
-            if (sourceType == typeof(NormalTaskCmd))
+            if (sourceType == typeof(string) || sourceType == typeof(NormalTaskCmd))
             {
                 return true;
             }
