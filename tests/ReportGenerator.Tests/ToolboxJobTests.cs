@@ -63,11 +63,12 @@ namespace ReportGenerator.Tests
         [InlineData(new[] { "-norderia-" }, "OK")]
         [InlineData(new[] { "-norderia", "-configure", "Order=1" }, "OK")]
         [InlineData(new[] { "-configure", "-reply2email=x" }, "INVALID_PARAMS")]
+        [InlineData(new[] { "-TaskId=abc" }, "INVALID_PARAMS")]
         public void OptionParsing(string[] args, string expected)
         {
             // An unknown norderia action fails; a flag ending in '-' is off; configure is checked
             // before norderia whatever the order given; a single-dash key is read as bundled
-            // one-letter options.
+            // one-letter options; a number that does not parse is invalid.
             Assert.Equal(expected, Toolbox.PerformActions(args));
         }
     }

@@ -244,6 +244,11 @@ namespace ReportGenerator.ParametersConfiguration
                     // Malformed options stop the run before any action or database access.
                     return ErrorCode.INVALID_PARAMS.ToString();
                 }
+                catch (FormatException e)
+                {
+                    SiAuto.Main.LogException("ReportGenerator::Toolbox:GenerateReport", e);
+                    return ErrorCode.INVALID_PARAMS.ToString();
+                }
 
                 // Configure returns before the connection strings are read, so it runs without any
                 // database connection.
