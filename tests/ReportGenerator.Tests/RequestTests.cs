@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Xml.XPath;
 using ReportGenerator.ModelsAndContracts.Dtos;
+using ReportGenerator.Reporting;
 using ReportGenerator.Reporting.Models;
 using ReportGenerator.Reporting.Requests;
 using Xunit;
@@ -53,6 +54,16 @@ namespace ReportGenerator.Tests
             Assert.Equal(Path.Combine(taskFolder, "QueueReport", "Team A", "Calls 2024 Daily Calls.csv"), fileName);
             Assert.True(Directory.Exists(Path.GetDirectoryName(fileName)));
             Directory.Delete(taskFolder, true);
+        }
+
+        [Fact]
+        public void ReplaceSpecialParams_TakesTheWeekFromTheSeed_AndEachCallGivesItsOwnText()
+        {
+            var request = new Request(true);
+            var seed = new DateTime(2024, 2, 14, 15, 30, 0);
+
+            Assert.Equal("Calls 02122024 000000", request.ReplaceSpecialParams(new Query { Description = "Calls <%FirstDayOfWeek%>" }, seed, ""));
+            Assert.Equal("Prefix", request.ReplaceSpecialParams(new Query { Description = "Prefix" }, seed, ""));
         }
 
         [Theory]

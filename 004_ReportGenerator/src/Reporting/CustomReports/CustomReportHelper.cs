@@ -85,80 +85,80 @@ namespace ReportGenerator.Reporting.CustomReports
 
                 Parameters["FirstDayOfWeek"] = new List<string>
 					        {
-						        (DateTime.Today.AddDays(
+						        (seedDate.Date.AddDays(
 						    	    -(int) (seedDate.DayOfWeek == DayOfWeek.Sunday ? (DayOfWeek) 7 : seedDate.DayOfWeek) + 1)).
                                 ToString(CultureInfo.InvariantCulture)
 					        };
                 Parameters["LastDayOfWeek"] = new List<string>
 					        {
-						        (DateTime.Today.AddDays(
+						        (seedDate.Date.AddDays(
 						    	    -(int) (seedDate.DayOfWeek == DayOfWeek.Sunday ? (DayOfWeek) 7 : seedDate.DayOfWeek) + 1).
 						    	    AddDays(6)).ToString(CultureInfo.InvariantCulture)
 					        };
 
                 Parameters["FirstDayOfLastWeek"] = new List<string>
 					        {
-						        (DateTime.Today.AddDays(
+						        (seedDate.Date.AddDays(
 						    	    -(int) (seedDate.DayOfWeek == DayOfWeek.Sunday ? (DayOfWeek) 7 : seedDate.DayOfWeek) + 1).
 						    	    AddDays(-7)).
                                 ToString(CultureInfo.InvariantCulture)
 					        };
                 Parameters["LastDayOfLastWeek"] = new List<string>
 					        {
-						        (DateTime.Today.AddDays(
+						        (seedDate.Date.AddDays(
 						    	    -(int) (seedDate.DayOfWeek == DayOfWeek.Sunday ? (DayOfWeek) 7 : seedDate.DayOfWeek) + 1).
 						    	    AddDays(-1)).ToString(CultureInfo.InvariantCulture)
 					        };
 
                 Parameters["FirstDayOfNextWeek"] = new List<string>
 					        {
-						        (DateTime.Today.AddDays(
+						        (seedDate.Date.AddDays(
 						    	    -(int) (seedDate.DayOfWeek == DayOfWeek.Sunday ? (DayOfWeek) 7 : seedDate.DayOfWeek) + 1).
 						    	    AddDays(7)).ToString(CultureInfo.InvariantCulture)
 					        };
                 Parameters["LastDayOfNextWeek"] = new List<string>
 					        {
-						        (DateTime.Today.AddDays(
+						        (seedDate.Date.AddDays(
 						    	    -(int) (seedDate.DayOfWeek == DayOfWeek.Sunday ? (DayOfWeek) 7 : seedDate.DayOfWeek) + 1).
 						    	    AddDays(13)).ToString(CultureInfo.InvariantCulture)
 					        };
 
                 Parameters["FirstDayOfWorkingWeek"] = new List<string>
 					        {
-						        (DateTime.Today.AddDays(
+						        (seedDate.Date.AddDays(
 						    	    -(int) (seedDate.DayOfWeek == DayOfWeek.Sunday ? (DayOfWeek) 7 : seedDate.DayOfWeek) + 1)).
                                 ToString(CultureInfo.InvariantCulture)
 					        };
                 Parameters["LastDayOfWorkingWeek"] = new List<string>
 					        {
-						        (DateTime.Today.AddDays(
+						        (seedDate.Date.AddDays(
 						    	    -(int) (seedDate.DayOfWeek == DayOfWeek.Sunday ? (DayOfWeek) 7 : seedDate.DayOfWeek) + 1).
 						    	    AddDays(4)).ToString(CultureInfo.InvariantCulture)
 					        };
 
                 Parameters["FirstDayOfLastWorkingWeek"] = new List<string>
 					        {
-						        (DateTime.Today.AddDays(
+						        (seedDate.Date.AddDays(
 						    	    -(int) (seedDate.DayOfWeek == DayOfWeek.Sunday ? (DayOfWeek) 7 : seedDate.DayOfWeek) + 1).
 						    	    AddDays(-7)).
                                 ToString(CultureInfo.InvariantCulture)
 					        };
                 Parameters["LastDayOfLastWorkingWeek"] = new List<string>
 					        {
-						        (DateTime.Today.AddDays(
+						        (seedDate.Date.AddDays(
 						    	    -(int) (seedDate.DayOfWeek == DayOfWeek.Sunday ? (DayOfWeek) 7 : seedDate.DayOfWeek) + 1).
 						    	    AddDays(-3)).ToString(CultureInfo.InvariantCulture)
 					        };
 
                 Parameters["FirstDayOfNextWorkingWeek"] = new List<string>
 					        {
-						        (DateTime.Today.AddDays(
+						        (seedDate.Date.AddDays(
 						    	    -(int) (seedDate.DayOfWeek == DayOfWeek.Sunday ? (DayOfWeek) 7 : seedDate.DayOfWeek) + 1).
 						    	    AddDays(7)).ToString(CultureInfo.InvariantCulture)
 					        };
                 Parameters["LastDayOfNextWorkingWeek"] = new List<string>
 					        {
-						        (DateTime.Today.AddDays(
+						        (seedDate.Date.AddDays(
 						    	    -(int) (seedDate.DayOfWeek == DayOfWeek.Sunday ? (DayOfWeek) 7 : seedDate.DayOfWeek) + 1).
 						    	    AddDays(11)).ToString(CultureInfo.InvariantCulture)
 					        };
@@ -332,80 +332,80 @@ namespace ReportGenerator.Reporting.CustomReports
 
                 Parameters["SQLFirstDayOfWeek"] = new List<string>
 					        {
-						        (DateTime.Today.AddDays(
+						        (seedDate.Date.AddDays(
 						    	    -(int) (seedDate.DayOfWeek == DayOfWeek.Sunday ? (DayOfWeek) 7 : seedDate.DayOfWeek) + 1)).
                                     ToString("s")
 					        };
                 Parameters["SQLLastDayOfWeek"] = new List<string>
 					        {
-						        (DateTime.Today.AddDays(
+						        (seedDate.Date.AddDays(
 						    	    -(int) (seedDate.DayOfWeek == DayOfWeek.Sunday ? (DayOfWeek) 7 : seedDate.DayOfWeek) + 1).
 						    	    AddDays(6)).ToString("s")
 					        };
 
                 Parameters["SQLFirstDayOfLastWeek"] = new List<string>
 					        {
-						        (DateTime.Today.AddDays(
+						        (seedDate.Date.AddDays(
 						    	    -(int) (seedDate.DayOfWeek == DayOfWeek.Sunday ? (DayOfWeek) 7 : seedDate.DayOfWeek) + 1).
 						    	    AddDays(-7)).
                                     ToString("s")
 					        };
                 Parameters["SQLLastDayOfLastWeek"] = new List<string>
 					        {
-						        (DateTime.Today.AddDays(
+						        (seedDate.Date.AddDays(
 						    	    -(int) (seedDate.DayOfWeek == DayOfWeek.Sunday ? (DayOfWeek) 7 : seedDate.DayOfWeek) + 1).
 						    	    AddDays(-1)).ToString("s")
 					        };
 
                 Parameters["SQLFirstDayOfNextWeek"] = new List<string>
 					        {
-						        (DateTime.Today.AddDays(
+						        (seedDate.Date.AddDays(
 						    	    -(int) (seedDate.DayOfWeek == DayOfWeek.Sunday ? (DayOfWeek) 7 : seedDate.DayOfWeek) + 1).
 						    	    AddDays(7)).ToString("s")
 					        };
                 Parameters["SQLLastDayOfNextWeek"] = new List<string>
 					        {
-						        (DateTime.Today.AddDays(
+						        (seedDate.Date.AddDays(
 						    	    -(int) (seedDate.DayOfWeek == DayOfWeek.Sunday ? (DayOfWeek) 7 : seedDate.DayOfWeek) + 1).
 						    	    AddDays(13)).ToString("s")
 					        };
 
                 Parameters["SQLFirstDayOfWorkingWeek"] = new List<string>
 					        {
-						        (DateTime.Today.AddDays(
+						        (seedDate.Date.AddDays(
 						    	    -(int) (seedDate.DayOfWeek == DayOfWeek.Sunday ? (DayOfWeek) 7 : seedDate.DayOfWeek) + 1)).
                                     ToString("s")
 					        };
                 Parameters["SQLLastDayOfWorkingWeek"] = new List<string>
 					        {
-						        (DateTime.Today.AddDays(
+						        (seedDate.Date.AddDays(
 						    	    -(int) (seedDate.DayOfWeek == DayOfWeek.Sunday ? (DayOfWeek) 7 : seedDate.DayOfWeek) + 1).
 						    	    AddDays(4)).ToString("s")
 					        };
 
                 Parameters["SQLFirstDayOfLastWorkingWeek"] = new List<string>
 					        {
-						        (DateTime.Today.AddDays(
+						        (seedDate.Date.AddDays(
 						    	    -(int) (seedDate.DayOfWeek == DayOfWeek.Sunday ? (DayOfWeek) 7 : seedDate.DayOfWeek) + 1).
 						    	    AddDays(-7)).
                                     ToString("s")
 					        };
                 Parameters["SQLLastDayOfLastWorkingWeek"] = new List<string>
 					        {
-						        (DateTime.Today.AddDays(
+						        (seedDate.Date.AddDays(
 						    	    -(int) (seedDate.DayOfWeek == DayOfWeek.Sunday ? (DayOfWeek) 7 : seedDate.DayOfWeek) + 1).
 						    	    AddDays(-3)).ToString("s")
 					        };
 
                 Parameters["SQLFirstDayOfNextWorkingWeek"] = new List<string>
 					        {
-						        (DateTime.Today.AddDays(
+						        (seedDate.Date.AddDays(
 						    	    -(int) (seedDate.DayOfWeek == DayOfWeek.Sunday ? (DayOfWeek) 7 : seedDate.DayOfWeek) + 1).
 						    	    AddDays(7)).ToString("s")
 					        };
                 Parameters["SQLLastDayOfNextWorkingWeek"] = new List<string>
 					        {
-						        (DateTime.Today.AddDays(
+						        (seedDate.Date.AddDays(
 						    	    -(int) (seedDate.DayOfWeek == DayOfWeek.Sunday ? (DayOfWeek) 7 : seedDate.DayOfWeek) + 1).
 						    	    AddDays(11)).ToString("s")
 					        };
@@ -569,6 +569,8 @@ namespace ReportGenerator.Reporting.CustomReports
 
                     Parameters.Remove(ParameterName);
 
+                    try
+                    {
                     if (ParameterValues != null)
                         foreach (var value in ParameterValues)
                         {
@@ -582,11 +584,17 @@ namespace ReportGenerator.Reporting.CustomReports
                                         });
                         }
 
-                    Parameters.Add(ParameterName, ParameterValues);
+                    }
+                    finally
+                    {
+                        Parameters[ParameterName] = ParameterValues;
+                    }
                 }
             }
-            catch
-            {}
+            catch (Exception exception)
+            {
+                SiAuto.Main.LogException("ReportGenerator::CustomReportHelpers:GetSQLQueries:Error resolving query", exception);
+            }
         }
     }
 }
