@@ -150,8 +150,8 @@ namespace ReportGenerator.Reporting.Requests
         public string Update(string csvData, string csvAttachmentName)
         {
             // The CSV is encoded with the request's Encoding before Base64. Encoding is set only
-            // by the constructor that takes a flag, and is null after the parameterless one.
-            var data64 = Convert.ToBase64String(Encoding.GetBytes(csvData));
+            // by the constructor that takes a flag; after the parameterless one UTF-8 is used.
+            var data64 = Convert.ToBase64String((Encoding ?? Encoding.UTF8).GetBytes(csvData));
             var fileName = string.Concat(csvAttachmentName, ".csv");
             var newAttachment = new Datei
             {
@@ -167,7 +167,7 @@ namespace ReportGenerator.Reporting.Requests
             // A leading BOM plus a UTF-8 declaration is cut off before deserializing, so an
             // "encoding" declaration that differs from the in-memory string cannot cause a parse
             // error. Any other prolog is passed on unchanged.
-            if (xmlString.StartsWith("\uFEFF<?xml version=\"1.0\" encoding=\"utf-8\"?>"))
+            if (xmlString.StartsWith("\uFEFF<?xml version=\"1.0\" encoding=\"utf-8\"?>", StringComparison.Ordinal))
             {
                 xmlString = xmlString.Substring("\uFEFF<?xml version=\"1.0\" encoding=\"utf-8\"?>".Length);
             }
