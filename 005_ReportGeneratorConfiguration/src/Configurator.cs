@@ -57,7 +57,7 @@ namespace ReportGenerator.Configuration
             foreach (var pair in keyValuePairs)
             {
                 //check for correct format
-                var tokens = pair.Split('=');
+                var tokens = pair.Split(new[] { '=' }, 2);
                 if (tokens.Length != 2) continue;
                 var key = tokens[0].TrimStart('/').TrimStart('-');
                 var value = tokens[1];

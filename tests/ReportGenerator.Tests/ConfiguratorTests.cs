@@ -18,7 +18,7 @@ namespace ReportGenerator.Tests
 
             Assert.Equal("1", Configurator.Get("SlashKey"));
             Assert.Equal("2", Configurator.Get("DashKey"));
-            Assert.Equal("", Configurator.Get("TwoEquals"));
+            Assert.Equal("a=b", Configurator.Get("TwoEquals"));
             Assert.Equal("", Configurator.Get("NoEquals"));
         }
 
