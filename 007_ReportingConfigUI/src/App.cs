@@ -98,15 +98,17 @@ namespace ReportingConfig.UI {
 
             // load residency days
             SiAuto.Main.EnterMethod("loadResidencyDays");
-            // When the registry value is absent the cast yields null and no calendar is loaded.
-            if ((DateTime?) Configurator.AppRegistryKey.GetValue("ResidencyChangeDateString") != null)
-                CalendarParser.LoadCalendar((DateTime?) Configurator.AppRegistryKey.GetValue("ResidencyChangeDateString"));
+            // When the registry value is absent or not a readable date, no calendar is loaded.
+            object residencyValue = Configurator.AppRegistryKey.GetValue("ResidencyChangeDateString");
+            DateTime residencyDate;
+            if (residencyValue != null && DateTime.TryParse(residencyValue.ToString(), out residencyDate))
+                CalendarParser.LoadCalendar(residencyDate);
             SiAuto.Main.LeaveMethod("loadResidencyDays");
 
 
             // overwrite the default value of the LanguageProperty
             FrameworkElement.LanguageProperty.OverrideMetadata(typeof (FrameworkElement),
-                                                               new FrameworkPropertyMetadata(System.Windows.Markup.XmlLanguage.GetLanguage("de-DE")));
+                                                               new FrameworkPropertyMetadata(System.Windows.Markup.XmlLanguage.GetLanguage(culture)));
 
             AutoMapperBootstrapper.Configure();
         }
