@@ -158,8 +158,8 @@ namespace ReportingConfig.UI.NorderiaHandling
         /// <param name="triggers"></param>
         public static TaskDefinition AddTriggersToTaskDefinition(TaskDefinition td, IEnumerable<Wrappers.Trigger> triggers)
         {
-            // Existing triggers are replaced, but actions are appended, so each call adds another
-            // ExecAction.
+            // Existing triggers are replaced; the ExecAction is added only if it is not already
+            // present.
             Main.EnterMethod(Level.Debug, "AddTriggersToTaskDefinition");
             td.Triggers.Clear();
             foreach (Wrappers.Trigger t in triggers)
@@ -169,7 +169,9 @@ namespace ReportingConfig.UI.NorderiaHandling
             }
             // Runs ReportingServices.exe from this application's folder, with no arguments and no
             // working directory.
-            td.Actions.Add(new ExecAction(Path.Combine(System.Windows.Forms.Application.StartupPath, "ReportingServices.exe"), null, null));
+            var exePath = Path.Combine(System.Windows.Forms.Application.StartupPath, "ReportingServices.exe");
+            if (!td.Actions.OfType<ExecAction>().Any(a => string.Equals(a.Path, exePath, StringComparison.OrdinalIgnoreCase)))
+                td.Actions.Add(new ExecAction(exePath, null, null));
             Main.LeaveMethod(Level.Debug, "AddTriggersToTaskDefinition");
             return td;
         }
