@@ -192,6 +192,10 @@ namespace ReportingConfig.UI.ViewModels.UserControls
         // here, so the progress dialog is closed on the UI thread even if Save throws.
         System.Threading.Tasks.Task.Factory.StartNew(Save).ContinueWith(t =>
         {
+          if (t.IsFaulted)
+          {
+            SiAuto.Main.LogException(t.Exception);
+          }
           SiAuto.Main.LogMessage("Closing Caller Filter Progressbar...");
           RaiseWorkEndedEvent();
         }, System.Threading.Tasks.TaskScheduler.FromCurrentSynchronizationContext());
@@ -203,6 +207,8 @@ namespace ReportingConfig.UI.ViewModels.UserControls
       SiAuto.Main.EnterMethod(Level.Debug, this, "Save");
       if (IsDirty)
       {
+        lock (dirtyCallerFilters)
+        {
         // Each dirty entry's current checkbox state decides the action: checked entries are
         // assigned and unchecked ones are deassigned.
         foreach (var callerFilter in dirtyCallerFilters)
@@ -218,6 +224,7 @@ namespace ReportingConfig.UI.ViewModels.UserControls
         }
 
         ClearChanges();
+        }
       }
       SiAuto.Main.LeaveMethod(Level.Debug, this, "Save");
     }
@@ -250,15 +257,18 @@ namespace ReportingConfig.UI.ViewModels.UserControls
       // callerFilter is null and both Remove calls do nothing.
       reportConfigRepository.DeleteCallerFilter(callerFilterDeleteArgs.Id);
 
-      if (dirtyCallerFilters.Remove(callerFilter))
+      lock (dirtyCallerFilters)
       {
-        // Removing a pending change alters the dirty count, so listeners are told about it;
-        // otherwise only the header checkbox may change.
-        TriggerChange();
-      }
-      else
-      {
-        RaisePropertyChanged(IsAllSelectedPropertyName);
+        if (dirtyCallerFilters.Remove(callerFilter))
+        {
+          // Removing a pending change alters the dirty count, so listeners are told about it;
+          // otherwise only the header checkbox may change.
+          TriggerChange();
+        }
+        else
+        {
+          RaisePropertyChanged(IsAllSelectedPropertyName);
+        }
       }
 
       SiAuto.Main.LeaveMethod(Level.Debug, this, "OnCallerFilterDelete");
@@ -304,9 +314,12 @@ namespace ReportingConfig.UI.ViewModels.UserControls
       {
         // A second toggle of the same entry cancels the first, so an entry that is flipped back to
         // its original state is no longer dirty.
-        if (!dirtyCallerFilters.Remove(callerFilter))
+        lock (dirtyCallerFilters)
         {
-          dirtyCallerFilters.Add(callerFilter);
+          if (!dirtyCallerFilters.Remove(callerFilter))
+          {
+            dirtyCallerFilters.Add(callerFilter);
+          }
         }
 
         TriggerChange();
@@ -351,11 +364,16 @@ namespace ReportingConfig.UI.ViewModels.UserControls
     {
       SiAuto.Main.EnterMethod(Level.Debug, this, "LoadData");
       var caller_filters = new BackgroundWorker();
-      // ReportId is read when the worker runs, not when it is started, so a quick change of report
-      // can load the newer report's filters.
-      caller_filters.DoWork += (sender, args) => args.Result = reportConfigRepository.GetAllCallerFilters(ReportId);
+      // ReportId is read when the worker is started, and results for a report that is no longer
+      // selected are discarded.
+      var loadReportId = ReportId;
+      caller_filters.DoWork += (sender, args) => args.Result = reportConfigRepository.GetAllCallerFilters(loadReportId);
       caller_filters.RunWorkerCompleted += (sender, args) =>
       {
+        if (loadReportId != ReportId)
+        {
+          return;
+        }
         var callerFilters = (List<CallerFilterDto>)args.Result;
         // The list is cleared only when the results arrive, so the old rows stay visible while
         // loading.
@@ -377,7 +395,10 @@ namespace ReportingConfig.UI.ViewModels.UserControls
 
     private void ClearChanges()
     {
-      dirtyCallerFilters.Clear();
+      lock (dirtyCallerFilters)
+      {
+        dirtyCallerFilters.Clear();
+      }
       TriggerChange();
     }
 
