@@ -131,6 +131,11 @@ namespace ReportingConfig.UI.ViewModels.UserControls
                 {
                     SiAuto.Main.LogMessage("Closing Caller Filter Progressbar...");
                     RaiseWorkEndedEvent();
+                    if (t.Exception != null)
+                    {
+                        SiAuto.Main.LogException(t.Exception);
+                        System.Windows.MessageBox.Show(t.Exception.GetBaseException().Message);
+                    }
                 }, TaskScheduler.FromCurrentSynchronizationContext());
         }
 
@@ -249,17 +254,19 @@ namespace ReportingConfig.UI.ViewModels.UserControls
         {
             SiAuto.Main.EnterMethod(Level.Debug, this, "LoadData");
 
+            var loadReportId = ReportId;
             var bgWorker = new BackgroundWorker();
             bgWorker.DoWork += (sender, args) =>
             {
-                // ReportId is read when the worker runs, not when LoadData is called.
-                args.Result = reportConfigRepository.GetAllCallerFilters(ReportId);
+                // ReportId is read when LoadData is called, not when the worker runs.
+                args.Result = reportConfigRepository.GetAllCallerFilters(loadReportId);
             };
 
             // The completed handler runs on the context that started the worker, so the bound
             // collection is changed there.
             bgWorker.RunWorkerCompleted += (sender, args) =>
             {
+                if (loadReportId != ReportId) return;
                 var result = (List<CallerFilterDto>)args.Result;
                 CallerFilters.Clear();
                 foreach (var callerFilterItem in result)
