@@ -174,6 +174,10 @@ namespace ReportingConfig.UI.ViewModels.UserControls
                 {
                     SiAuto.Main.LogMessage("Closing Category Filter Progressbar...");
                     RaiseWorkEndedEvent();
+                    if (t.IsFaulted)
+                    {
+                        SiAuto.Main.LogException(t.Exception.GetBaseException());
+                    }
                 }, System.Threading.Tasks.TaskScheduler.FromCurrentSynchronizationContext());
             }
         }
@@ -185,6 +189,8 @@ namespace ReportingConfig.UI.ViewModels.UserControls
             // running.
             if (IsDirty)
             {
+                lock (dirtyCategoryFilters)
+                {
                 foreach (CategoryFilterEntryViewModel tf in dirtyCategoryFilters)
                 {
 
@@ -202,6 +208,7 @@ namespace ReportingConfig.UI.ViewModels.UserControls
                 // Cleared only after every repository call returns, so listeners see zero pending
                 // changes once the data is stored.
                 ClearChanges();
+                }
             }
             SiAuto.Main.LeaveMethod(Level.Debug, this, "Save");
         }
@@ -241,9 +248,12 @@ namespace ReportingConfig.UI.ViewModels.UserControls
              {
                 // Remove returns false when the entry was not pending. A first toggle adds the
                 // entry, and a second toggle undoes it.
-                if (!dirtyCategoryFilters.Remove(tf))
+                lock (dirtyCategoryFilters)
                 {
-                    dirtyCategoryFilters.Add(tf);
+                    if (!dirtyCategoryFilters.Remove(tf))
+                    {
+                        dirtyCategoryFilters.Add(tf);
+                    }
                 }
                 TriggerChange();
             }
@@ -287,13 +297,18 @@ namespace ReportingConfig.UI.ViewModels.UserControls
             // The repository is queried off the UI thread. RunWorkerCompleted runs on the context
             // that started the worker, so the collection is refilled on the UI thread when this is
             // called from there.
+            var loadReportId = reportId;
             var backgroundWorker = new BackgroundWorker();
             backgroundWorker.DoWork += delegate(object sender, DoWorkEventArgs args)
             {
-                args.Result = reportConfigRepository.GetAllCategoryFilters(reportId);
+                args.Result = reportConfigRepository.GetAllCategoryFilters(loadReportId);
             };
             backgroundWorker.RunWorkerCompleted += delegate(object sender, RunWorkerCompletedEventArgs args)
             {
+                if (loadReportId != reportId)
+                {
+                    return;
+                }
                 // The old entries are replaced wholesale. Any pending changes that refer to them
                 // no longer match the new entries.
                 CategoryFilters.Clear();
@@ -317,7 +332,10 @@ namespace ReportingConfig.UI.ViewModels.UserControls
 
         private void ClearChanges()
         {
-            dirtyCategoryFilters.Clear();
+            lock (dirtyCategoryFilters)
+            {
+                dirtyCategoryFilters.Clear();
+            }
             TriggerChange();
         }
 
