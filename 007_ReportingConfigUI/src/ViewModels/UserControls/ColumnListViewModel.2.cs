@@ -463,11 +463,12 @@ namespace ReportingConfig.UI.ViewModels.UserControls
             SiAuto.Main.EnterMethod(Level.Debug, this, "LoadColumns");
 
             var columnLoader = new BackgroundWorker();
+            // The language id is taken when LoadColumns is called, not when the work runs on the
+            // worker thread.
+            var languageIdToLoad = SelectedLanguage.Language_ID;
             columnLoader.DoWork += (sender, args) =>
                                        {
-                                           // SelectedLanguage is read on the worker thread, when
-                                           // the work runs, not when it is queued.
-                                           args.Result = reportConfigRepository.GetAllColumns(taskId, reportId, SelectedLanguage.Language_ID);
+                                           args.Result = reportConfigRepository.GetAllColumns(taskId, reportId, languageIdToLoad);
                                        };
             columnLoader.RunWorkerCompleted += (sender, args) =>
                                                    {
@@ -525,9 +526,8 @@ namespace ReportingConfig.UI.ViewModels.UserControls
             RaisePropertyChanged(IsAllSelectedPropertyName);
 
             Messenger.Default.Send(new ColumnsDirtyChangedArgs {ReportId = reportId, NumOfDirtyColumns = columnsToAssign.Count});
-            // The alias notification is sent with the count of pending column toggles, not the
-            // count of pending aliases.
-            Messenger.Default.Send(new ColumnsAliasChangedArgs {TaskId = taskId, NumOfAliases = columnsToAssign.Count});
+            // The alias notification is sent with the count of pending aliases.
+            Messenger.Default.Send(new ColumnsAliasChangedArgs {TaskId = taskId, NumOfAliases = columnsToAlias.Count});
             Messenger.Default.Send(new ColumnsPositionsSavedArgs {TaskId = taskId});
         }
 
