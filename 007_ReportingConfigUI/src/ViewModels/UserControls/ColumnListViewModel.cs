@@ -285,9 +285,10 @@ namespace ReportingConfig.UI.ViewModels.UserControls
             SiAuto.Main.EnterMethod(Level.Debug, this, "LoadColumns");
             var worker = new BackgroundWorker();
 
-            // SelectedLanguage is read on the pool thread when the work runs, not when LoadColumns
-            // is called.
-            worker.DoWork += (sender, args) => args.Result = reportConfigRepository.GetAllColumns(taskId, reportId, SelectedLanguage.Language_ID);
+            // The language id is taken when LoadColumns is called, not when the work runs on the
+            // pool thread.
+            var languageIdToLoad = SelectedLanguage.Language_ID;
+            worker.DoWork += (sender, args) => args.Result = reportConfigRepository.GetAllColumns(taskId, reportId, languageIdToLoad);
 
             worker.RunWorkerCompleted += (sender, args) =>
                                              {
