@@ -85,9 +85,12 @@ namespace ReportingConfig.UI.ViewModels.UserControls
 
             reportConfigRepository.DeleteCustomFilter(customFilterDeleteArgs.Id);
 
-            if (dirtyCustomFilters.Remove(itemToRemove))
+            lock (dirtyCustomFilters)
             {
-                TriggerChange();
+                if (dirtyCustomFilters.Remove(itemToRemove))
+                {
+                    TriggerChange();
+                }
             }
 
             SiAuto.Main.LeaveMethod(this, "OnCustomFilterDelete");
@@ -192,6 +195,10 @@ namespace ReportingConfig.UI.ViewModels.UserControls
                 ProgressDialogVm.ProgressMessage = "Saving Custom Filter Fields...";
                 Task.Factory.StartNew(Save).ContinueWith(t =>
                 {
+                    if (t.IsFaulted && t.Exception != null)
+                    {
+                        SiAuto.Main.LogException(t.Exception.GetBaseException());
+                    }
                     RaiseWorkEndedEvent();
                 }, TaskScheduler.FromCurrentSynchronizationContext());
             }
@@ -208,6 +215,8 @@ namespace ReportingConfig.UI.ViewModels.UserControls
 
             if (IsDirty)
             {
+                lock (dirtyCustomFilters)
+                {
                 foreach (var customFilter in dirtyCustomFilters)
                 {
                     if (customFilter.Selected == true)
@@ -220,6 +229,7 @@ namespace ReportingConfig.UI.ViewModels.UserControls
                     }
                 }
                 ClearChanges();
+                }
             }
 
             SiAuto.Main.LeaveMethod(this, "Save");
@@ -288,18 +298,21 @@ namespace ReportingConfig.UI.ViewModels.UserControls
 
             if (dirtyItem != null)
             {
-                if (customFilterFieldsDirtyChangedArgs.NumOfDirtyCustomFilterFields == 0)
+                lock (dirtyCustomFilters)
                 {
-                    // custom filter fields not dirty anymore, Remove dirty custom filter
-                    dirtyCustomFilters.Remove(dirtyItem);
-                    TriggerChange();
-                }
-                else
-                {
-                    if (!dirtyCustomFilters.Contains(dirtyItem))
+                    if (customFilterFieldsDirtyChangedArgs.NumOfDirtyCustomFilterFields == 0)
                     {
-                        dirtyCustomFilters.Add(dirtyItem);
+                        // custom filter fields not dirty anymore, Remove dirty custom filter
+                        dirtyCustomFilters.Remove(dirtyItem);
                         TriggerChange();
+                    }
+                    else
+                    {
+                        if (!dirtyCustomFilters.Contains(dirtyItem))
+                        {
+                            dirtyCustomFilters.Add(dirtyItem);
+                            TriggerChange();
+                        }
                     }
                 }
             }
@@ -325,18 +338,21 @@ namespace ReportingConfig.UI.ViewModels.UserControls
             var dirtyItem = CustomFilters.FirstOrDefault(q => q.CustomFilterId == customFilterSelectedChangedArgs.Id);
             if (dirtyItem != null)
             {
-                if (!dirtyCustomFilters.Contains(dirtyItem))
+                lock (dirtyCustomFilters)
                 {
-                    dirtyCustomFilters.Add(dirtyItem);
-                    TriggerChange();
-                }
-                else
-                {
-                    if (!customFilterOriginSelectedNull.Contains(customFilterSelectedChangedArgs.Id))
+                    if (!dirtyCustomFilters.Contains(dirtyItem))
                     {
-                        // Remove dirty custom filter, if the user toggled back to origin value
-                        dirtyCustomFilters.Remove(dirtyItem);
+                        dirtyCustomFilters.Add(dirtyItem);
                         TriggerChange();
+                    }
+                    else
+                    {
+                        if (!customFilterOriginSelectedNull.Contains(customFilterSelectedChangedArgs.Id))
+                        {
+                            // Remove dirty custom filter, if the user toggled back to origin value
+                            dirtyCustomFilters.Remove(dirtyItem);
+                            TriggerChange();
+                        }
                     }
                 }
             }
@@ -371,21 +387,26 @@ namespace ReportingConfig.UI.ViewModels.UserControls
         private void LoadData()
         {
             SiAuto.Main.EnterMethod(this, "LoadData");
+            var loadReportId = reportId;
             var bw = new BackgroundWorker();
 
             bw.DoWork += (sender, args) =>
             {
-                args.Result = reportConfigRepository.GetAllCustomFilters(reportId);
+                args.Result = reportConfigRepository.GetAllCustomFilters(loadReportId);
             };
 
             bw.RunWorkerCompleted += (sender, args) =>
             {
+                    if (loadReportId != reportId)
+                    {
+                        return;
+                    }
                     CustomFilters.Clear();
                     foreach (var lfDto in (List<ModelsAndContracts.ModelsDto.CustomFilterDto>)args.Result)
                     {
                         CustomFilters.Add(new CustomFilterEntryViewModel
                         {
-                            ReportId = reportId,
+                            ReportId = loadReportId,
                             CustomFilterId = lfDto.CustomFilter_ID,
                             Name = lfDto.Name,
                             Selected = lfDto.Selected
@@ -400,7 +421,10 @@ namespace ReportingConfig.UI.ViewModels.UserControls
 
         private void ClearChanges()
         {
-            dirtyCustomFilters.Clear();
+            lock (dirtyCustomFilters)
+            {
+                dirtyCustomFilters.Clear();
+            }
             TriggerChange();
         }
 
