@@ -47,6 +47,8 @@ namespace ReportingConfig.UI.ViewModels.UserControls
 
         private readonly IReportConfigRepository reportConfigRepository;
 
+        private int loadVersion;
+
         #endregion Private Fields
 
         #region Constructor
@@ -175,7 +177,15 @@ namespace ReportingConfig.UI.ViewModels.UserControls
                 var saveTask = Task.Factory.StartNew(Save);
                 // This runs on the context captured here, whether Save finished or threw, so the
                 // work-ended event always follows the work-started event.
-                saveTask.ContinueWith(t => RaiseWorkEndedEvent(),
+                saveTask.ContinueWith(t =>
+                    {
+                        RaiseWorkEndedEvent();
+                        if (t.IsFaulted)
+                        {
+                            SiAuto.Main.LogException(t.Exception);
+                            System.Windows.MessageBox.Show(t.Exception.GetBaseException().Message, ProgressDialogVm.Title);
+                        }
+                    },
                     TaskScheduler.FromCurrentSynchronizationContext());
             }
         }
@@ -263,17 +273,20 @@ namespace ReportingConfig.UI.ViewModels.UserControls
         {
             SiAuto.Main.EnterMethod(Level.Debug, this, "LoadData");
             var worker = new BackgroundWorker();
+            var loadReportId = reportId;
+            var version = ++loadVersion;
             worker.DoWork += (sender, args) =>
             {
-                // Runs on a pool thread and reads reportId when it runs, not when LoadData was
+                // Runs on a pool thread and uses the report id captured when LoadData was
                 // called.
-                args.Result = reportConfigRepository.GetAllCustomFilters(reportId);
+                args.Result = reportConfigRepository.GetAllCustomFilters(loadReportId);
             };
 
             // Raised on the context that started the worker, so the observable collection is
             // changed on the UI thread when LoadData is called from there.
             worker.RunWorkerCompleted += (sender, args) =>
             {
+                if (version != loadVersion) return;
                 CustomFilters.Clear();
 
                 var l = (List<ReportingConfig.ModelsAndContracts.ModelsDto.CustomFilterDto>)args.Result;
@@ -282,7 +295,7 @@ namespace ReportingConfig.UI.ViewModels.UserControls
                 {
                     CustomFilters.Add(new CustomFilterEntryViewModel
                     {
-                        ReportId = reportId
+                        ReportId = loadReportId
                         ,
                         CustomFilterId = cf.CustomFilter_ID
                         ,
