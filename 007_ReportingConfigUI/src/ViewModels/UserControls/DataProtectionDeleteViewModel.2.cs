@@ -100,9 +100,8 @@ namespace ReportingConfig.UI.ViewModels.UserControls
 
                 RaisePropertyChanging(TaskEmailsPropertyName);
                 taskEmails = value;
-                // Write-through to the task: this assumes a task has been loaded, otherwise the
-                // setter throws before the change is raised.
-                generateTask.TaskEmails = value;
+                // Write-through to the task, skipped when no task has been loaded.
+                if (generateTask != null) generateTask.TaskEmails = value;
                 IsDirty = true;
                 RaisePropertyChanged(TaskEmailsPropertyName);
             }
@@ -144,7 +143,7 @@ namespace ReportingConfig.UI.ViewModels.UserControls
 
                 RaisePropertyChanging(TaskEmailSubjectPropertyName);
                 taskEmailSubject = value;
-                generateTask.TaskEmailSubject = value;
+                if (generateTask != null) generateTask.TaskEmailSubject = value;
                 IsDirty = true;
                 RaisePropertyChanged(TaskEmailSubjectPropertyName);
             }
@@ -168,7 +167,7 @@ namespace ReportingConfig.UI.ViewModels.UserControls
                 doDelete = value;
                 // Mirrors the delete flag into the task, which is what UpdateTask persists as
                 // DataProtectionDelete.
-                generateTask.DataProtectionDelete = value;
+                if (generateTask != null) generateTask.DataProtectionDelete = value;
                 IsDirty = true;
                 RaisePropertyChanged(DoDeletePropertyName);
             }
@@ -192,7 +191,7 @@ namespace ReportingConfig.UI.ViewModels.UserControls
                 retentionPeriod = value;
                 // No range check here, so zero or negative values reach the task and the
                 // repository unchanged.
-                generateTask.RetentionPeriodTime = value;
+                if (generateTask != null) generateTask.RetentionPeriodTime = value;
                 IsDirty = true;
                 RaisePropertyChanged(RetentionPeriodPropertyName);
             }
@@ -239,8 +238,7 @@ namespace ReportingConfig.UI.ViewModels.UserControls
             reportId = args.NewReport.ReportConfigId;
             ReportType = args.NewReport.Type;
             // Only the first task returned is edited. If the report has none, generateTask becomes
-            // null; the fields keep the previous report's values, and any later setter, save or
-            // generate on this panel dereferences null.
+            // null and the fields are cleared.
             generateTask = reportConfigRepository.GetAllTasks(reportId).FirstOrDefault();
 
             if (generateTask != null)
@@ -253,6 +251,13 @@ namespace ReportingConfig.UI.ViewModels.UserControls
                 DoDelete = generateTask.DataProtectionDelete;
                 RetentionPeriod = generateTask.RetentionPeriodTime;
             }
+            else
+            {
+                TaskEmails = null;
+                TaskEmailSubject = null;
+                DoDelete = false;
+                RetentionPeriod = 0;
+            }
 
             // Sets the field directly, so no change notification is raised. A view bound to
             // IsDirty keeps showing true after loading a report.
@@ -261,6 +266,7 @@ namespace ReportingConfig.UI.ViewModels.UserControls
 
         private void OnGenerateReportCommand()
         {
+            if (generateTask == null) return;
             SiAuto.Main.EnterMethod(Level.Debug, this, "OnGenerateReportCommand");
             RaiseWorkStartedEvent();
             ProgressDialogVm.Title = RcLocalization.ProgressDialog_Title_GenerateReport;
@@ -311,6 +317,7 @@ namespace ReportingConfig.UI.ViewModels.UserControls
 
         private void OnSaveTaskCommand()
         {
+            if (generateTask == null) return;
             RaiseWorkStartedEvent();
             ProgressDialogVm.Title = RcLocalization.ProgressDialog_Title_SaveTask;
             ProgressDialogVm.ProgressMessage = String.Format(
@@ -322,9 +329,8 @@ namespace ReportingConfig.UI.ViewModels.UserControls
                     t =>
                         {
                             RaiseWorkEndedEvent();
-                            // OnSaveTask catches its own exceptions, so a failed update still
-                            // reaches this branch and shows the success message after the error
-                            // box.
+                            // OnSaveTask rethrows after its error box, so a failed update does
+                            // not show the success message.
                             if (t.Exception == null)
                             {
                                 MessageBox.Show(
@@ -390,7 +396,7 @@ namespace ReportingConfig.UI.ViewModels.UserControls
                     // LeaveMethod also runs in finally, so a failed save logs leaving the method
                     // twice.
                     SiAuto.Main.LeaveMethod(Level.Debug, this, "OnSaveTask");
-                    return;
+                    throw;
                 }
                 finally
                 {
