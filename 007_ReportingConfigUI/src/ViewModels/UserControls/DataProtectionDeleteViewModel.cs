@@ -250,8 +250,8 @@ namespace ReportingConfig.UI.ViewModels.UserControls
                 // the save runs.
                 SiAuto.Main.LogMessage("Saving task in 'Edit'-mode. Updating task (TaskId: " + generateTask.Task_ID.ToString() + ", NORDERIA-Name:" + generateTask.NameInTaskPlanner + ")...");
                 SiAuto.Main.LogMessage("Saving task (TaskId: " + generateTask.Task_ID.ToString() + ") to DB...");
-                // Repository failures are logged and shown inside this try. The continuation's
-                // error branch only sees exceptions thrown outside it.
+                // Repository failures are logged and shown inside this try, then rethrown so the
+                // continuation takes its error branch.
                 try
                 {
                     //TASK TABLE
@@ -267,6 +267,7 @@ namespace ReportingConfig.UI.ViewModels.UserControls
                     SiAuto.Main.LogException(e);
                     SiAuto.Main.LogMessage("Task (TaskId: " + generateTask.Task_ID.ToString() + ") has NOT been saved to DB.");
                     MessageBox.Show(RcLocalization.Task_SaveChanges_ErrorMessage_Text, RcLocalization.Task_SaveChanges_ErrorMessage_Caption, MessageBoxButton.OK, MessageBoxImage.Error);
+                    throw;
                 }
             });
 
