@@ -174,6 +174,11 @@ namespace ReportingConfig.UI.ViewModels.UserControls
                 {
                     SiAuto.Main.LogMessage("Closing Velvodex Group Progressbar...");
                     RaiseWorkEndedEvent();
+
+                    if (t.IsFaulted)
+                    {
+                        SiAuto.Main.LogException(t.Exception);
+                    }
                 }, TaskScheduler.FromCurrentSynchronizationContext());
             }            
         }
@@ -189,6 +194,8 @@ namespace ReportingConfig.UI.ViewModels.UserControls
 
             if (IsDirty)
             {
+                lock (dirtyEmployees)
+                {
                 foreach (var employeeEntryViewModel in dirtyEmployees)
                 {
                     if (employeeEntryViewModel.Selected)
@@ -204,6 +211,7 @@ namespace ReportingConfig.UI.ViewModels.UserControls
                 // Called from the worker thread, so the property notifications and the dirty-count
                 // message are raised from there.
                 ClearChanges();
+                }
             }
 
             SiAuto.Main.LeaveMethod(Level.Debug, this, "Save");
@@ -271,9 +279,12 @@ namespace ReportingConfig.UI.ViewModels.UserControls
             var velvodexGroup = Employees.FirstOrDefault(sg => sg.DataProtectionEmployees_ID == EmployeeSelectedChangedArgs.Id);
             if (velvodexGroup != null)
             {
-                if (!dirtyEmployees.Remove(velvodexGroup))
+                lock (dirtyEmployees)
                 {
-                    dirtyEmployees.Add(velvodexGroup);
+                    if (!dirtyEmployees.Remove(velvodexGroup))
+                    {
+                        dirtyEmployees.Add(velvodexGroup);
+                    }
                 }
 
                 TriggerChange();
@@ -311,13 +322,18 @@ namespace ReportingConfig.UI.ViewModels.UserControls
             SiAuto.Main.EnterMethod(Level.Debug, this, "LoadData");
 
             var backgroundWorker = new BackgroundWorker();
+            var loadReportId = reportId;
 
             backgroundWorker.DoWork += (sender, args) =>
             {
-                args.Result = reportConfigRepository.GetAllEmployees(reportId);
+                args.Result = reportConfigRepository.GetAllEmployees(loadReportId);
             };
             backgroundWorker.RunWorkerCompleted += (sender, args) =>
             {
+                if (loadReportId != reportId)
+                {
+                    return;
+                }
                 Employees.Clear();
                 // The cast assumes the repository returns a List<EmployeeDto>; a failure in DoWork
                 // surfaces here when Result is read.
@@ -342,7 +358,10 @@ namespace ReportingConfig.UI.ViewModels.UserControls
 
         private void ClearChanges()
         {
-            dirtyEmployees.Clear();
+            lock (dirtyEmployees)
+            {
+                dirtyEmployees.Clear();
+            }
             TriggerChange();
         }
 
