@@ -154,6 +154,10 @@ namespace ReportingConfig.UI.ViewModels.UserControls
                 Task.Factory.StartNew(Save)
                     .ContinueWith(t =>
                                   {
+                                      if (t.IsFaulted)
+                                      {
+                                          SiAuto.Main.LogException(t.Exception);
+                                      }
                                       SiAuto.Main.LogMessage("Closing Numbers Progressbar...");
                                       RaiseWorkEndedEvent();
                                   }, TaskScheduler.FromCurrentSynchronizationContext());
@@ -170,6 +174,8 @@ namespace ReportingConfig.UI.ViewModels.UserControls
             SiAuto.Main.EnterMethod(Level.Debug, this, "Save");
             if (IsDirty)
             {
+                lock (dirtyNumbers)
+                {
                 foreach (var n in dirtyNumbers)
                 {
                     if (n.Selected)
@@ -182,6 +188,7 @@ namespace ReportingConfig.UI.ViewModels.UserControls
                     }
                 }
                 ClearChanges();
+                }
             }
             SiAuto.Main.LeaveMethod(Level.Debug, this, "Save");
         }
@@ -253,9 +260,12 @@ namespace ReportingConfig.UI.ViewModels.UserControls
             if (number != null)
             {
                 var selectedNumber = number;
-                if (!dirtyNumbers.Remove(selectedNumber))
+                lock (dirtyNumbers)
                 {
-                    dirtyNumbers.Add(selectedNumber);
+                    if (!dirtyNumbers.Remove(selectedNumber))
+                    {
+                        dirtyNumbers.Add(selectedNumber);
+                    }
                 }
                 TriggerChange();
             }
@@ -315,7 +325,10 @@ namespace ReportingConfig.UI.ViewModels.UserControls
 
         private void ClearChanges()
         {
-            dirtyNumbers.Clear();
+            lock (dirtyNumbers)
+            {
+                dirtyNumbers.Clear();
+            }
             TriggerChange();
         }
 
