@@ -120,7 +120,16 @@ namespace ReportingConfig.UI.ViewModels.UserControls
 
                 // This continuation runs whether or not Save throws, so every
                 // RaiseWorkStartedEvent is matched by RaiseWorkEndedEvent.
-                task.ContinueWith(t => { SiAuto.Main.LogMessage("Closing Numbers Progressbar..."); RaiseWorkEndedEvent(); },
+                task.ContinueWith(t =>
+                {
+                    SiAuto.Main.LogMessage("Closing Numbers Progressbar...");
+                    RaiseWorkEndedEvent();
+                    if (t.IsFaulted)
+                    {
+                        SiAuto.Main.LogException(t.Exception);
+                        System.Windows.MessageBox.Show(t.Exception.GetBaseException().Message);
+                    }
+                },
                     TaskScheduler.FromCurrentSynchronizationContext());
             }
         }
