@@ -181,8 +181,7 @@ namespace ReportingConfig.UI.ViewModels.UserControls
             if (IsDirty)
             {
                 // The progress dialog opens before the work starts. The continuation closes it on
-                // the UI thread whether Save succeeded or threw, because the task result is never
-                // inspected.
+                // the UI thread whether Save succeeded or threw, and logs the error if it threw.
                 RaiseWorkStartedEvent();
 
                 ProgressDialogVm.Title = string.Format(RcLocalization.ProgressDialog_Title_SaveReport, reportName);
@@ -195,6 +194,10 @@ namespace ReportingConfig.UI.ViewModels.UserControls
                     {
                         SiAuto.Main.LogMessage("Closing Project Filters Progressbar...");
                         RaiseWorkEndedEvent();
+                        if (t.IsFaulted)
+                        {
+                            SiAuto.Main.LogException(t.Exception);
+                        }
                     },
                     TaskScheduler.FromCurrentSynchronizationContext());
             }
@@ -210,6 +213,8 @@ namespace ReportingConfig.UI.ViewModels.UserControls
             SiAuto.Main.EnterMethod(this, "Save");
             if (IsDirty)
             {
+                lock (dirtyProjectFilters)
+                {
                 foreach (var pf in dirtyProjectFilters)
                 {
                     if (pf.Selected)
@@ -223,6 +228,7 @@ namespace ReportingConfig.UI.ViewModels.UserControls
                 }
 
                 ClearChanges();
+                }
             }
 
             SiAuto.Main.LeaveMethod(this, "Save");
@@ -254,13 +260,16 @@ namespace ReportingConfig.UI.ViewModels.UserControls
             reportConfigRepository.DeleteProjectFilter(projectFilterDeleteArgs.Id);
             // Removing a pending change lowers the dirty count, so listeners are told. Otherwise
             // only the select-all state can have changed.
-            if (dirtyProjectFilters.Remove(projectFilter))
+            lock (dirtyProjectFilters)
             {
-                TriggerChange();
-            }
-            else
-            {
-                RaisePropertyChanged(IsAllSelectedPropertyName);
+                if (dirtyProjectFilters.Remove(projectFilter))
+                {
+                    TriggerChange();
+                }
+                else
+                {
+                    RaisePropertyChanged(IsAllSelectedPropertyName);
+                }
             }
             SiAuto.Main.LeaveMethod(this, "OnProjectFilterDelete");
         }
@@ -310,9 +319,12 @@ namespace ReportingConfig.UI.ViewModels.UserControls
             {
                 // Remove returns false when the filter was clean, so it is added. A second toggle
                 // back to the loaded state cancels the pending change.
-                if (!dirtyProjectFilters.Remove(projectFilter))
+                lock (dirtyProjectFilters)
                 {
-                    dirtyProjectFilters.Add(projectFilter);
+                    if (!dirtyProjectFilters.Remove(projectFilter))
+                    {
+                        dirtyProjectFilters.Add(projectFilter);
+                    }
                 }
                 TriggerChange();
             }
@@ -359,15 +371,20 @@ namespace ReportingConfig.UI.ViewModels.UserControls
             // The fetch runs off the UI thread. RunWorkerCompleted runs on the thread that called
             // RunWorkerAsync, which is the UI thread when LoadData starts there. If the fetch
             // throws, reading args.Result rethrows inside the completed handler.
+            // ReportId is read when LoadData is called, and results for a report that is no longer
+            // selected are discarded.
+            var loadReportId = ReportId;
             backgroundWorker.DoWork += (sender, args) =>
             {
-                // ReportId is read when the worker runs, not when LoadData is called. A report
-                // switch in between loads the newer report.
-                args.Result = reportConfigRepository.GetAllProjectFilters(ReportId);
+                args.Result = reportConfigRepository.GetAllProjectFilters(loadReportId);
             };
 
             backgroundWorker.RunWorkerCompleted += (sender, args) =>
             {
+                if (loadReportId != ReportId)
+                {
+                    return;
+                }
                 ProjectFilters.Clear();
                 foreach (var pf in (List<ModelsAndContracts.ModelsDto.ProjectFilterDto>) args.Result)
                 {
@@ -387,7 +404,10 @@ namespace ReportingConfig.UI.ViewModels.UserControls
 
         private void ClearChanges()
         {
-            dirtyProjectFilters.Clear();
+            lock (dirtyProjectFilters)
+            {
+                dirtyProjectFilters.Clear();
+            }
             TriggerChange();
         }
 
