@@ -154,8 +154,16 @@ namespace ReportingConfig.UI.ViewModels.UserControls
                 // dialog always closes. It runs on the UI thread.
                 task.ContinueWith(_ =>
                 {
+                    if (_.IsFaulted)
+                    {
+                        SiAuto.Main.LogException(_.Exception);
+                    }
                     SiAuto.Main.LogMessage("Closing Project Filters Progressbar...");
                     RaiseWorkEndedEvent();
+                    if (_.IsFaulted)
+                    {
+                        MessageBox.Show(_.Exception.GetBaseException().Message);
+                    }
                 },
                        TaskScheduler.FromCurrentSynchronizationContext());
             }
@@ -291,15 +299,22 @@ namespace ReportingConfig.UI.ViewModels.UserControls
 
             BackgroundWorker worker = new BackgroundWorker();
 
+            // ReportId is read when LoadData is called.
+            int loadReportId = ReportId;
+
             // define the event handler
             worker.DoWork += (sender, args) =>
             {
-                // ReportId is read when the worker runs, not when LoadData is called.
-                args.Result = reportConfigRepository.GetAllProjectFilters(ReportId);
+                args.Result = reportConfigRepository.GetAllProjectFilters(loadReportId);
             };
 
             worker.RunWorkerCompleted += (sender, args) =>
             {
+                // A load for a report that is no longer current is discarded.
+                if (loadReportId != ReportId)
+                {
+                    return;
+                }
                 // Clearing first makes a reload replace the entries rather than append to them.
                 ProjectFilters.Clear();
                 // If the query threw, reading Result rethrows that error here, wrapped in a
