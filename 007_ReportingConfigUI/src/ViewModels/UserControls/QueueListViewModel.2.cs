@@ -106,7 +106,14 @@ namespace ReportingConfig.UI.ViewModels.UserControls
                 ProgressDialogVm.ProgressMessage = "Saving Queue Numbers...";
 
                 Task.Factory.StartNew(Save).ContinueWith(
-                    t => RaiseWorkEndedEvent(),
+                    t =>
+                    {
+                        if (t.Exception != null)
+                        {
+                            SiAuto.Main.LogException(t.Exception);
+                        }
+                        RaiseWorkEndedEvent();
+                    },
                     TaskScheduler.FromCurrentSynchronizationContext());
             }
         }
@@ -116,6 +123,8 @@ namespace ReportingConfig.UI.ViewModels.UserControls
             SiAuto.Main.EnterMethod(this, "Save");
             if (IsDirty)
             {
+                lock (dirtyQueues)
+                {
                 foreach (var selectedQueues in dirtyQueues)
                 {
                     // Selected is a nullable bool. A dirty queue still at null gets neither call
@@ -130,6 +139,7 @@ namespace ReportingConfig.UI.ViewModels.UserControls
                     }
                 }
                 ClearChanges();
+                }
             }
             SiAuto.Main.LeaveMethod(this, "Save");
         }
@@ -183,15 +193,18 @@ namespace ReportingConfig.UI.ViewModels.UserControls
             {
                 // A count of zero means the queue has no pending number changes, so it is no
                 // longer dirty. Nonzero counts add the queue only once.
-                if (queueNumbersDirtyChangedArgs.NumOfDirtyQueueNumbers == 0)
+                lock (dirtyQueues)
                 {
-                    dirtyQueues.Remove(queue);
-                    TriggerChange();
-                }
-                else if (!dirtyQueues.Contains(queue))
-                {
-                    dirtyQueues.Add(queue);
-                    TriggerChange();
+                    if (queueNumbersDirtyChangedArgs.NumOfDirtyQueueNumbers == 0)
+                    {
+                        dirtyQueues.Remove(queue);
+                        TriggerChange();
+                    }
+                    else if (!dirtyQueues.Contains(queue))
+                    {
+                        dirtyQueues.Add(queue);
+                        TriggerChange();
+                    }
                 }
             }
         }
@@ -211,15 +224,18 @@ namespace ReportingConfig.UI.ViewModels.UserControls
             {
                 // The first toggle marks the queue dirty. A second toggle clears it, unless the
                 // queue loaded as null, since two toggles cannot bring it back to null.
-                if (!dirtyQueues.Contains(queue))
+                lock (dirtyQueues)
                 {
-                    dirtyQueues.Add(queue);
-                    TriggerChange();
-                }
-                else if (!queueOriginSelectedNull.Contains(queueSelectedChangedArgs.Id))
-                {
-                    dirtyQueues.Remove(queue);
-                    TriggerChange();
+                    if (!dirtyQueues.Contains(queue))
+                    {
+                        dirtyQueues.Add(queue);
+                        TriggerChange();
+                    }
+                    else if (!queueOriginSelectedNull.Contains(queueSelectedChangedArgs.Id))
+                    {
+                        dirtyQueues.Remove(queue);
+                        TriggerChange();
+                    }
                 }
             }
         }
@@ -248,20 +264,25 @@ namespace ReportingConfig.UI.ViewModels.UserControls
         {
             SiAuto.Main.EnterMethod(this, "LoadData");
 
+            var loadReportId = reportId;
             var backgroundWorker = new BackgroundWorker();
             backgroundWorker.DoWork += (sender, args) =>
             {
-                args.Result = reportConfigRepository.GetAllQueues(reportId);
+                args.Result = reportConfigRepository.GetAllQueues(loadReportId);
             };
 
             backgroundWorker.RunWorkerCompleted += (sender, args) =>
             {
+                if (loadReportId != reportId)
+                {
+                    return;
+                }
                 Queues.Clear();
                 foreach (var queue in (List<ModelsAndContracts.ModelsDto.QueueDto>) args.Result)
                 {
                     Queues.Add(new QueueEntryViewModel
                     {
-                        ReportId = reportId,
+                        ReportId = loadReportId,
                         QueueId = queue.Queue_ID,
                         Id = queue.ID,
                         Name = queue.Name,
@@ -285,7 +306,10 @@ namespace ReportingConfig.UI.ViewModels.UserControls
 
         private void ClearChanges()
         {
-            dirtyQueues.Clear();
+            lock (dirtyQueues)
+            {
+                dirtyQueues.Clear();
+            }
             TriggerChange();
         }
 
