@@ -119,6 +119,10 @@ namespace ReportingConfig.UI.ViewModels.UserControls
                 // always closes.
                 task.ContinueWith(_ =>
                 {
+                    if (_.IsFaulted)
+                    {
+                        SiAuto.Main.LogException(_.Exception);
+                    }
                     RaiseWorkEndedEvent();
                 },
                        TaskScheduler.FromCurrentSynchronizationContext());
@@ -208,18 +212,23 @@ namespace ReportingConfig.UI.ViewModels.UserControls
         {
             SiAuto.Main.EnterMethod(Level.Debug, this, "LoadData");
             BackgroundWorker worker = new BackgroundWorker();
+            int loadReportId = reportId;
 
             // define the event handler
             worker.DoWork += (sender, args) =>
             {
-                // reportId is read on the worker thread when the worker starts.
-                args.Result = reportConfigRepository.GetAllQueues(reportId);
+                // The report id is taken when the load is requested.
+                args.Result = reportConfigRepository.GetAllQueues(loadReportId);
             };
 
             worker.RunWorkerCompleted += (sender, args) =>
             {
                 // The completed handler runs on the calling UI thread. Clearing first keeps a
                 // reload from appending duplicates.
+                if (loadReportId != reportId)
+                {
+                    return;
+                }
                 Queues.Clear();                
                 List<QueueDto> queues = (List<QueueDto>)args.Result;
                 
