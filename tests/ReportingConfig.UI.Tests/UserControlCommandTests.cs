@@ -87,6 +87,18 @@ namespace ReportingConfig.UI.Tests
         }
 
         [Fact]
+        public void ReportDetailsSave_SavesTheReportsPendingQueues()
+        {
+            var queues = new QueueListViewModel(repository);
+            var details = new ReportDetailsViewModel(repository);
+            var entry = new QueueEntryViewModel { QueueId = 14, Name = "Hotline", Selected = true };
+            queues.Queues.Add(entry);
+            Execute(entry, "ClickCommand");
+
+            AssertSaveFailsAtTheDatabaseAndKeepsTheEdit(queues, () => queues.IsDirty, () => Execute(details, "SaveCommand"));
+        }
+
+        [Fact]
         public void CategoryFilters_Save()
         {
             var list = new CategoryFilterListViewModel(repository);

@@ -52,6 +52,7 @@ namespace ReportingConfig.UI.ViewModels.UserControls
             Messenger.Default.Register<ReportConfigIgnoreChangesArgs>(this, OnReportConfigIgnoreChanges);
             Messenger.Default.Register<ReportConfigCancelChangesArgs>(this, OnReportConfigCancelChanges);
             Messenger.Default.Register<ReportConfigSaveArgs>(this, OnReportConfigSave);
+            Messenger.Default.Register<QueuesSaveArgs>(this, OnQueuesSave);
         }
 
         public ObservableCollection<QueueEntryViewModel> Queues
@@ -212,6 +213,14 @@ namespace ReportingConfig.UI.ViewModels.UserControls
         private void OnReportConfigSave(ReportConfigSaveArgs reportConfigSaveArgs)
         {
             if (reportId == reportConfigSaveArgs.Id)
+            {
+                OnSaveCommand();
+            }
+        }
+
+        private void OnQueuesSave(QueuesSaveArgs queuesSaveArgs)
+        {
+            if (reportId == queuesSaveArgs.Id)
             {
                 OnSaveCommand();
             }

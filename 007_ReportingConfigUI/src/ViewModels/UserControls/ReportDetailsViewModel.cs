@@ -384,6 +384,9 @@ namespace ReportingConfig.UI.ViewModels.UserControls
             {
                 OnUpdateCommand();
             }
+            if (numOfDirtyQueues > 0)
+                Messenger.Default.Send(new QueuesSaveArgs() { Id = reportId });
+
             if (numOfDirtyVelvodexGroups > 0)
                 Messenger.Default.Send(new VelvodexGroupsSaveArgs() { Id = reportId });
 
