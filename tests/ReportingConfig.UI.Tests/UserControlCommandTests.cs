@@ -228,6 +228,10 @@ namespace ReportingConfig.UI.Tests
 
             Assert.Equal(new[] { weekly }, task.Triggers);
             Assert.True(task.IsTriggerDirty);
+
+            // Cancelling drops the trigger change as it drops any other.
+            Execute(task, "ResetCommand");
+            Assert.False(task.IsTriggerDirty);
         }
 
         [Fact]

@@ -1326,6 +1326,7 @@ namespace ReportingConfig.UI.ViewModels.UserControls
 				{
 					SiAuto.Main.LogException(ex);
 					SiAuto.Main.LogMessage("Task (" + TaskName + ") could NOT be saved to DB.");
+					throw;
 				}
 			}
 			else if (modus == Mode.Edit)
@@ -1459,15 +1460,15 @@ namespace ReportingConfig.UI.ViewModels.UserControls
 		void OnCancel()
 		{
 			SiAuto.Main.EnterMethod(Level.Debug, this, "OnCancel");
-			// Only IsDirty triggers a reload; when only triggers or columns are dirty, nothing is
+			// IsDirty or IsTriggerDirty triggers a reload; when only columns are dirty, nothing is
 			// reset and no reload is sent.
-			if (IsDirty)
+			if (IsDirty || IsTriggerDirty)
 			{
 				IsDirty = false;
 				IsTriggerDirty = false;
 				numOfDirtyColumns = 0;
 				numOfAliases = 0;
-				// The backing field is cleared without notification; IsDirty = false above has
+				// The backing field is cleared without notification; the dirty setters above have
 				// already re-raised IsSavable.
 				isColsPositionsDirty = false;
 
@@ -1516,11 +1517,12 @@ namespace ReportingConfig.UI.ViewModels.UserControls
 			numOfAliases = 0;
 			IsColsPositionsDirty = false;
 			isReset = false;
-			// New-task defaults come after the dirty reset, so their setters leave IsDirty true
-			// when they change a value.
+			// New-task defaults come after the dirty reset, so IsDirty is cleared again after
+			// them.
 			IntervalValue = 60;
 			ReportWithLegend = true;
 			JoinTransferredCalls = true;
+			IsDirty = false;
 		}
 
 		#region Load Calender Values
@@ -1576,7 +1578,7 @@ namespace ReportingConfig.UI.ViewModels.UserControls
 		{
 			if (string.IsNullOrEmpty(this.HtmlTemplate))
 			{
-				this.SelectedHtmlTemplate = this.HtmlTemplates.First();
+				this.SelectedHtmlTemplate = this.HtmlTemplates.FirstOrDefault();
 				return;
 			}
 
