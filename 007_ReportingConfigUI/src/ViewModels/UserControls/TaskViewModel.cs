@@ -1500,10 +1500,10 @@ namespace ReportingConfig.UI.ViewModels.UserControls
         {
             SiAuto.Main.EnterMethod(Level.Debug, this, "OnCancel");
 
-            // Nothing happens unless IsDirty is set. When it is, every change source is cleared
+            // Nothing happens unless IsDirty or IsTriggerDirty is set. Then every change source is cleared
             // before ReloadTaskArgs is sent. The counters and the column flag are set directly and
             // raise nothing.
-            if (IsDirty)
+            if (IsDirty || IsTriggerDirty)
             {
                 IsDirty = false;
                 IsTriggerDirty = false;
@@ -1575,6 +1575,7 @@ namespace ReportingConfig.UI.ViewModels.UserControls
             IntervalValue = 60;
             ReportWithLegend = true;
             JoinTransferredCalls = true;
+            IsDirty = false;
         }
 
         /// <summary>
