@@ -165,6 +165,11 @@ namespace ReportingConfig.UI.ViewModels.UserControls
                 // captured here to close the progress dialog.
                 Task.Factory.StartNew(Save).ContinueWith(t =>
                 {
+                    if (t.IsFaulted)
+                    {
+                        SiAuto.Main.LogException(t.Exception);
+                    }
+
                     SiAuto.Main.LogMessage("Closing Velvodex Group Progressbar...");
                     RaiseWorkEndedEvent();
                 }, TaskScheduler.FromCurrentSynchronizationContext());
@@ -181,6 +186,8 @@ namespace ReportingConfig.UI.ViewModels.UserControls
 
             if (IsDirty)
             {
+                lock (dirtyVelvodexGroups)
+                {
                 foreach (var velvodexGroupEntryViewModel in dirtyVelvodexGroups)
                 {
                     if (velvodexGroupEntryViewModel.Selected)
@@ -194,6 +201,7 @@ namespace ReportingConfig.UI.ViewModels.UserControls
                 }
 
                 ClearChanges();
+                }
             }
 
             SiAuto.Main.LeaveMethod(Level.Debug, this, "Save");
@@ -256,9 +264,12 @@ namespace ReportingConfig.UI.ViewModels.UserControls
             var velvodexGroup = VelvodexGroups.FirstOrDefault(sg => sg.VelvodexGroupId == velvodexGroupSelectedChangedArgs.Id);
             if (velvodexGroup != null)
             {
-                if (!dirtyVelvodexGroups.Remove(velvodexGroup))
+                lock (dirtyVelvodexGroups)
                 {
-                    dirtyVelvodexGroups.Add(velvodexGroup);
+                    if (!dirtyVelvodexGroups.Remove(velvodexGroup))
+                    {
+                        dirtyVelvodexGroups.Add(velvodexGroup);
+                    }
                 }
 
                 TriggerChange();
@@ -295,13 +306,19 @@ namespace ReportingConfig.UI.ViewModels.UserControls
             SiAuto.Main.EnterMethod(Level.Debug, this, "LoadData");
 
             var backgroundWorker = new BackgroundWorker();
+            var loadReportId = reportId;
 
             backgroundWorker.DoWork += (sender, args) =>
             {
-                args.Result = reportConfigRepository.GetAllVelvodexGroups(reportId);
+                args.Result = reportConfigRepository.GetAllVelvodexGroups(loadReportId);
             };
             backgroundWorker.RunWorkerCompleted += (sender, args) =>
             {
+                if (loadReportId != reportId)
+                {
+                    return;
+                }
+
                 VelvodexGroups.Clear();
                 // Assumes the repository returns a List<VelvodexGroupDto>; an exception from DoWork is
                 // rethrown when Result is read here.
@@ -324,7 +341,10 @@ namespace ReportingConfig.UI.ViewModels.UserControls
 
         private void ClearChanges()
         {
-            dirtyVelvodexGroups.Clear();
+            lock (dirtyVelvodexGroups)
+            {
+                dirtyVelvodexGroups.Clear();
+            }
             TriggerChange();
         }
 
