@@ -117,6 +117,10 @@ namespace ReportingConfig.UI.ViewModels.UserControls
                 // Runs after Save whether it completed or faulted, so the progress dialog is
                 // always closed.
                 task.ContinueWith((task2) => {
+                    if (task2.IsFaulted)
+                    {
+                        SiAuto.Main.LogException(task2.Exception);
+                    }
                     SiAuto.Main.LogMessage("Closing Velvodex Group Progressbar...");
                     RaiseWorkEndedEvent();
                 }, TaskScheduler.FromCurrentSynchronizationContext());                
@@ -220,10 +224,15 @@ namespace ReportingConfig.UI.ViewModels.UserControls
             SiAuto.Main.EnterMethod(Level.Debug, this, "LoadData");
 
             BackgroundWorker worker = new BackgroundWorker();
+            var loadReportId = reportId;
             worker.DoWork += (object sender, DoWorkEventArgs args) => {
-                args.Result = reportConfigRepository.GetAllVelvodexGroups(reportId);
+                args.Result = reportConfigRepository.GetAllVelvodexGroups(loadReportId);
             };
             worker.RunWorkerCompleted += (object sender, RunWorkerCompletedEventArgs args) => {
+                if (loadReportId != reportId)
+                {
+                    return;
+                }
                 // Refilling the existing collection keeps bindings attached to it.
                 VelvodexGroups.Clear();
                 var assignedVelvodexGroups = (List<VelvodexGroupDto>)args.Result;
