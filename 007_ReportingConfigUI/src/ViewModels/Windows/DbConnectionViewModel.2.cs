@@ -460,8 +460,8 @@ namespace ReportingConfig.UI.ViewModels.Windows
                 NorderiaHandler.setReportConfigRepository(reportConfigRepository);
 
                 int progress = 0;
-                // Polls every two seconds until the status reads exactly 100; a failed query is
-                // logged and keeps the old value, so polling continues.
+                // Polls every two seconds until the status reaches 100 or reports a negative
+                // failure code; a failed query is logged and keeps the old value, so polling continues.
                 do
                 {
                     Thread.Sleep(2000);
@@ -478,13 +478,13 @@ namespace ReportingConfig.UI.ViewModels.Windows
                         SiAuto.Main.LogException("ReportConfig::DbConnectionViewModel:OnInstallDb", exception);
                     }
                 }
-                while (progress != 100);
+                while (progress >= 0 && progress < 100);
 
                 //Check if it is a zero-config install
                 SiAuto.Main.LogBool("ReportConfig::DbConnectionViewModel:OnInstallDb:ZeroConfig", zeroConfig);
                 // The automatic report setup is requested only after the database reports 100
                 // percent.
-                if (zeroConfig)
+                if (zeroConfig && progress == 100)
                 {
                     ReportingService.SendRequestToReportGenerator("&zero-config=&full=", 0);
                 }
