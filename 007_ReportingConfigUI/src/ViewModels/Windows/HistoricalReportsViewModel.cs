@@ -58,13 +58,13 @@ namespace ReportingConfig.UI.ViewModels.Windows
         {
             RaiseWorkStartedEvent();
             ProgressDialogVm.Title = ModelsAndContracts.Properties.RcLocalization.ProgressDialog_Title_GenerateReport;
-            ProgressDialogVm.ProgressMessage = string.Format(ModelsAndContracts.Properties.RcLocalization.ProgressDialog_ProgressMessage_GenerateReport, SelectedTask.TaskName);
+            ProgressDialogVm.ProgressMessage = string.Format(ModelsAndContracts.Properties.RcLocalization.ProgressDialog_ProgressMessage_GenerateReport, SelectedTask != null ? SelectedTask.TaskName : string.Empty);
 
             var task = Task.Factory.StartNew(OnExecuteTaskOld);
             task.ContinueWith(t =>
             {
                 RaiseWorkEndedEvent();
-                if (t.Exception != null)
+                if (t.Exception != null || executedTask == null)
                     return;
 
                 executedTask.LoadRuns();
@@ -163,7 +163,7 @@ namespace ReportingConfig.UI.ViewModels.Windows
                                         Node =
                                             dto.Nodes.SingleOrDefault(
                                                 n => n.ID == dto.Entries.SingleOrDefault(e => e.Run == run.TaskId)?.NodeID),
-                                        Run = dto.Runs?.SingleOrDefault(r => r.TaskId == run.TaskId),
+                                        Run = dto.Runs?.FirstOrDefault(r => r.TaskId == run.TaskId),
                                         TaskName = run.TaskName,
                                         Status = run.Status
                                     }).Where(z => z.Entry != null && z.Node != null && z.Run != null && z.Run.Start != null)
