@@ -198,15 +198,17 @@ namespace ReportingConfig.UI.ViewModels.Windows
         /// <param name="queueNumbersEditArgs">Send queue number edit action.</param>
         private void OnQueueNumbersEdit(QueueNumbersEditArgs queueNumbersEditArgs)
         {
+            // Changes made for a previously shown queue are dropped, not carried over. The cleared
+            // dirty count is sent for that queue before the ids change.
+            if (dirtyQueueNumbers.Count > 0)
+            {
+                ClearChanges();
+            }
+
             // Both ids must be set before LoadData, because the background query reads these
             // fields when it runs.
             reportId = queueNumbersEditArgs.ReportId;
             queueId = queueNumbersEditArgs.QueueId;
-
-            // Changes made for a previously shown queue are dropped, not carried over. Unlike
-            // ClearChanges, no dirty-count message is sent here.
-            dirtyQueueNumbers.Clear();
-            RaisePropertyChanged("IsDirty");
             LoadData();
         }
 
