@@ -90,7 +90,8 @@ namespace ReportingConfig.UI.ViewModels.Windows
             {
                 return addColumnCommand
                        ?? (addColumnCommand = new RelayCommand(
-                           () => OnAddColumn()));
+                           () => OnAddColumn(),
+                           () => SelectedColumnCode != null));
             }
         }
 
@@ -112,6 +113,7 @@ namespace ReportingConfig.UI.ViewModels.Windows
 
         private void OnReportColumnShow(ReportColumnShowArgs reportType)
         {
+            IsAddMode = true;
             reportTypeId = reportType.ReportTypeId;
             languagesIds = reportType.SupportedLanguagesIds;
             LoadData();
@@ -179,7 +181,7 @@ namespace ReportingConfig.UI.ViewModels.Windows
 
             // Leaves the selection null when the report type has no columns left to add.
             // OnAddColumn reads SelectedColumnCode.ColumnCode without a check, so the add command
-            // must not run in that state.
+            // cannot run in that state.
             SelectedColumnCode = AvailableColumns.FirstOrDefault();
 
             SiAuto.Main.LeaveMethod(Level.Debug, this, "LoadData");
