@@ -62,7 +62,7 @@ namespace ReportingConfig.UI.ViewModels.Windows
         public RelayCommand AddColumnCommand
         {
             get {
-                return addColumnCommand ?? (addColumnCommand = new RelayCommand(OnAddColumn));
+                return addColumnCommand ?? (addColumnCommand = new RelayCommand(OnAddColumn, () => SelectedColumnCode != null));
             }
         }
 
@@ -81,6 +81,7 @@ namespace ReportingConfig.UI.ViewModels.Windows
                 selectedColumnCodeDto = value;
 
                 RaisePropertyChanged(SelectedColumnCodePropertyName);
+                AddColumnCommand.RaiseCanExecuteChanged();
             }
         }
 
@@ -100,7 +101,7 @@ namespace ReportingConfig.UI.ViewModels.Windows
             // The position comes from two counts. For example, 20 supported columns with 17 still
             // available gives 20 - 17 + 1 = 4.
             var p = reportConfigRepository.GetSupportedColumnCount() - AvailableColumns.Count + 1;
-            // A column code must be chosen first; a null SelectedColumnCode throws here.
+            // A column code must be chosen first; the command cannot run without one.
             var c = new ColumnEntryViewModel {Position = p, ColumnCode = SelectedColumnCode.ColumnCode, ColumnName = columnName};
             c.ColumnId = reportConfigRepository.AddRTColumn(reportTypeId, c.ColumnCode, c.ColumnName, languagesIds, c.Position);
             // An id of zero or less counts as failure. In that case no message is sent and the
