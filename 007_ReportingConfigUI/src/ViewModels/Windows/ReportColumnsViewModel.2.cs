@@ -494,7 +494,7 @@ namespace ReportingConfig.UI.ViewModels.Windows
                                         Position = item.Position
                                     });
                 }
-                IsAllSelected = true;
+                RaisePropertyChanging(IsAllSelectedPropertyName);
                 RaisePropertyChanged(IsAllSelectedPropertyName);
                 // A fresh load discards any pending renames and position flags, so unsaved edits
                 // for the previous type or language are lost when the selection changes.
