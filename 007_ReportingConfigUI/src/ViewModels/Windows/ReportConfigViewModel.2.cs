@@ -250,7 +250,7 @@ namespace ReportingConfig.UI.ViewModels.Windows
     {
       get
       {
-        return this.createCommand ?? (this.createCommand = new RelayCommand(this.OnCreateCommand));
+        return this.createCommand ?? (this.createCommand = new RelayCommand(this.OnCreateCommand, () => SelectedType != null && SelectedPosition != null));
       }
     }
 
