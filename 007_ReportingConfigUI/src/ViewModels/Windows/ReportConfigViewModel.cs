@@ -142,6 +142,15 @@ namespace ReportingConfig.UI.ViewModels.Windows
         public ReportTypeDto SelectedType
         {
             get => selectedType;
+            set
+            {
+                if (selectedType == value)
+                    return;
+
+                RaisePropertyChanging(SelectedTypePropertyName);
+                selectedType = value;
+                RaisePropertyChanged(SelectedTypePropertyName);
+            }
         }
 
         /// <summary>
@@ -244,21 +253,21 @@ namespace ReportingConfig.UI.ViewModels.Windows
             SiAuto.Main.EnterMethod(Level.Debug, this, "OnCreateCommand");
 
 
-            // This runs outside the try block. It needs a selected position, and either a selected
-            // subtype or a selected type.
-            var reportConfig = new ReportConfigDto
-            {
-                ReportName = ReportName,
-                ConnectedInXSec = ConnectedInXSec,
-                CanceledInXSec = CanceledInXSec,
-                ReportType_ID = SelectedSubType == null ? SelectedType.ReportType_ID : SelectedSubType.ReportType_ID,
-                ReportPosition_ID = SelectedPosition.ReportPosition_ID
-            };
-
-            SiAuto.Main.LogObject("reportConfig", reportConfig);
-
             try
             {
+                // This runs inside the try block. It needs a selected position, and either a selected
+                // subtype or a selected type.
+                var reportConfig = new ReportConfigDto
+                {
+                    ReportName = ReportName,
+                    ConnectedInXSec = ConnectedInXSec,
+                    CanceledInXSec = CanceledInXSec,
+                    ReportType_ID = SelectedSubType == null ? SelectedType.ReportType_ID : SelectedSubType.ReportType_ID,
+                    ReportPosition_ID = SelectedPosition.ReportPosition_ID
+                };
+
+                SiAuto.Main.LogObject("reportConfig", reportConfig);
+
                 var reportConfigId = reportConfigRepository.AddReportConfig(reportConfig);
                 SiAuto.Main.LogMessage("The new report has been created successfully.");
 
