@@ -202,11 +202,11 @@ namespace ReportingConfig.UI.ViewModels.Windows
       }
 
       // Range has no working setter, so bindings are refreshed by hand after the task is replaced.
-      // The date setters go through SetExecutionSummary only on change, so the slices stay empty
-      // until a date is edited.
+      // The slices are built here for the received dates; the date setters rebuild them on change.
       RaisePropertyChanged(RangePropertyName);
       RaisePropertyChanged(FirstDatePropertyName);
       RaisePropertyChanged(LastDatePropertyName);
+      SetExecutionSummary();
       SiAuto.Main.LeaveMethod(Level.Debug, this, "OnExecuteTaskWithNewData");
     }
 
@@ -376,7 +376,7 @@ namespace ReportingConfig.UI.ViewModels.Windows
       else if (Range.Equals("MonthInDays"))
       {
         SiAuto.Main.LogMessage("MonthInDays");
-        // Counts calendar months touched, not elapsed months: 31 Jan to 1 Feb gives 2 slices.
+        // Calendar months touched bound the slice count; no slice starts after the end date.
         // Slices start at the start date, so 15 Jan gives 15 Jan to 14 Feb, then 15 Feb onward.
         int months = (endTime.Year - startTime.Year) * 12 + (endTime.Month - startTime.Month) + 1;
         numberOfIterations = months;
@@ -389,13 +389,14 @@ namespace ReportingConfig.UI.ViewModels.Windows
           // AddMonths clamps to the month's last day, so a start on the 31st can shift later slice
           // boundaries to an earlier day.
           dtLastDate = dtFirstDate.AddMonths(1).AddDays(-1); // to start again.
-        } while (i < months);
+        } while (i < months && dtFirstDate <= endTime);
+        numberOfIterations = i;
       }
       else if (Range.Equals("YearInMonth"))
       {
         SiAuto.Main.LogMessage("YearInMonth");
-        // Counts calendar years touched: 31 Dec 2010 to 1 Jan 2011 gives 2 full-length year
-        // slices, each starting at the start date.
+        // Calendar years touched bound the slice count; full-length year slices start at the
+        // start date, and no slice starts after the end date.
         int years = endTime.Year - startTime.Year + 1;
         numberOfIterations = years;
         dtLastDate = dtFirstDate.AddYears(1).AddDays(-1);
@@ -405,7 +406,8 @@ namespace ReportingConfig.UI.ViewModels.Windows
           dateRanges.Add(new DateRange(dtFirstDate, dtLastDate.AddDays(1).Subtract(new TimeSpan(1))));
           dtFirstDate = dtLastDate.AddDays(1);
           dtLastDate = dtFirstDate.AddYears(1).AddDays(-1); // to start again.
-        } while (i < years);
+        } while (i < years && dtFirstDate <= endTime);
+        numberOfIterations = i;
       }
 
       String sRanges = String.Empty;
