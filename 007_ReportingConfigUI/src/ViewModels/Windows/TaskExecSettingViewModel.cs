@@ -339,6 +339,8 @@ namespace ReportingConfig.UI.ViewModels.Windows
 
             #endregion set calendar's display mode
 
+            SetExecutionSummary();
+
             // These three read straight from task, so swapping task raises nothing on its own.
             // They are raised here to refresh the bindings.
             RaisePropertyChanged(RangePropertyName);
@@ -534,10 +536,9 @@ namespace ReportingConfig.UI.ViewModels.Windows
             if (Range.Equals("WeekInDays"))
             {
                 SiAuto.Main.LogMessage("WeekInDays");
-                // Seven-day chunks are counted as spanDays / 6. Example: 1st to 14th is 13 whole
-                // days, giving 13 / 6 = 2 reports. A span under 6 days gives 0 here, while the
-                // do-while below still adds one range.
-                var numOfWeeks = (spanDays) / 6;
+                // Seven-day chunks are counted as spanDays / 7 + 1. Example: 1st to 14th is 13
+                // whole days, giving 13 / 7 + 1 = 2 reports. A span under 7 days gives 1.
+                var numOfWeeks = (spanDays / 7) + 1;
                 numOfReports = numOfWeeks;
 
                 nextLastDay = nextFirstDay.AddDays(6);
@@ -580,7 +581,8 @@ namespace ReportingConfig.UI.ViewModels.Windows
                     nextFirstDay = nextLastDay.AddDays(1);
                     nextLastDay = nextFirstDay.AddMonths(1).AddDays(-1);
                 }
-                while (i < numOfMonths);
+                while (i < numOfMonths && nextFirstDay <= LastDate);
+                numOfReports = i;
             }
 
             if (Range.Equals("YearInMonth"))
@@ -599,7 +601,8 @@ namespace ReportingConfig.UI.ViewModels.Windows
                     nextFirstDay = nextLastDay.AddDays(1);
                     nextLastDay = nextFirstDay.AddYears(1).AddDays(-1);
                 }
-                while (i < numOfYears);
+                while (i < numOfYears && nextFirstDay <= LastDate);
+                numOfReports = i;
             }
 
             for (var j = 0; j < dateRanges.Count; j++)
