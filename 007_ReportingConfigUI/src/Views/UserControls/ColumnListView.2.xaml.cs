@@ -76,9 +76,9 @@ namespace ReportingConfig.UI.Views.UserControls
             }
             ColumnLv.ItemsSource = e.ItemsSource;
             e.Effects = DragDropEffects.Move;
-            // With an external drop OldIndex is -1, so oldPos is 0 and every item up to newPos
-            // counts as lying between the slots.
-            var oldPos = e.OldIndex + 1;
+            // With an external drop OldIndex is -1, so oldPos lies past every item and every item
+            // from newPos on counts as lying between the slots.
+            var oldPos = e.OldIndex > -1 ? e.OldIndex + 1 : int.MaxValue;
             var newPos = e.NewIndex + 1;
             var viewmodelitems = e.ItemsSource.Cast<ColumnEntryViewModel>().ToList();
             // Positions are 1-based; only items between the old and new slot shift. Moving from
