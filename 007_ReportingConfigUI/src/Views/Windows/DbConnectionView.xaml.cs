@@ -155,6 +155,10 @@ namespace ReportingConfig.UI.Views.Windows
             ViewModel.WorkStarted -= this.WorkStarted;
             ViewModel.WorkEnded -= this.WorkEnded;
             base.OnClosing(e);
+            if (!e.Cancel)
+            {
+                Messenger.Default.Unregister(this);
+            }
         }
 
         private void ShowWindow(ShowDbConnectionViewArgs obj)
