@@ -105,6 +105,7 @@ namespace ReportingConfig.UI.Views.Windows
             int newPos = e.NewIndex + 1;
 
             var dataArray = e.ItemsSource.Cast<ReportColumnEntryViewModel>().ToList();
+            if (e.OldIndex < 0) oldPos = dataArray.Count;
 
             // Move and Insert do not touch Position, so these filters see the values from before
             // the drop. Example: dragging index 1 to 3 gives oldPos 2 and newPos 4; items at 3 and
