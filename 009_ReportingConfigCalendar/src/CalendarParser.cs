@@ -93,12 +93,16 @@ namespace ReportingConfig.Calendar
                 case CalendarItemCode.LastWeek:
                 case CalendarItemCode.CurrentWorkingWeek:
                 case CalendarItemCode.LastWorkingWeek:
+                case CalendarItemCode.NextWeek:
+                case CalendarItemCode.NextWorkingWeek:
                     return "WeekInDays";
                 case CalendarItemCode.CurrentMonth:
                 case CalendarItemCode.LastMonth:
+                case CalendarItemCode.NextMonth:
                     return "MonthInDays";
                 case CalendarItemCode.CurrentYear:
                 case CalendarItemCode.LastYear:
+                case CalendarItemCode.NextYear:
                 case CalendarItemCode.CurrentQuarter:
                 case CalendarItemCode.LastQuarter:
                     return "YearInMonths";

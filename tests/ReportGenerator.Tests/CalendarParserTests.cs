@@ -13,6 +13,7 @@ namespace ReportGenerator.Tests
         [InlineData(CalendarItemCode.Yesterday, "2024-02-13", "2024-02-13")]
         [InlineData(CalendarItemCode.LastWeek, "2024-02-05", "2024-02-11")]
         [InlineData(CalendarItemCode.LastWorkingWeek, "2024-02-05", "2024-02-09")]
+        [InlineData(CalendarItemCode.NextWeek, "2024-02-19", "2024-02-25")]
         [InlineData(CalendarItemCode.CurrentMonth, "2024-02-01", "2024-02-29")]
         [InlineData(CalendarItemCode.LastQuarter, "2023-10-01", "2023-12-31")]
         [InlineData(CalendarItemCode.LastYear, "2023-01-01", "2023-12-31")]
