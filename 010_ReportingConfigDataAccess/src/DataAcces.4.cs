@@ -98,9 +98,7 @@ namespace ReportingConfig.DataAccess
                                      select col).ToList();
 
                 // Positions are filtered by report type only, while names are also filtered by
-                // language. Both lists are sorted by Column_ID so that entry i of one matches
-                // entry i of the other. This holds only while every column has exactly one name in
-                // this language and exactly one position row.
+                // language. Both lists are sorted by Column_ID.
                 var dbColumnPositions = (from col in sqlConnection.ColumnPositions
                                          where col.ReportType_ID == reportTypeID
                                          orderby col.Column_ID
@@ -109,13 +107,13 @@ namespace ReportingConfig.DataAccess
                 List<ColumnDto> colDto = Mapper.Map<List<ColumnName>, List<ColumnDto>>(dbColumnNames);
                 List<int> positions = (from tcp in dbColumnPositions select tcp.Position).ToList();
 
-                // Positions are assigned by index, not by Column_ID. If there are more names than
-                // positions, positions[i++] throws ArgumentOutOfRangeException. For example, names
-                // for columns 3, 5 and 9 with positions 2, 0 and 1 come back ordered 5, 9, 3.
+                // Positions are matched to names by Column_ID. For example, names for columns
+                // 3, 5 and 9 with positions 2, 0 and 1 come back ordered 5, 9, 3.
                 int i = 0;
                 foreach (ColumnDto c in colDto)
                 {
-                    c.Position = positions[i++];
+                    int columnId = dbColumnNames[i++].Column_ID;
+                    c.Position = dbColumnPositions.First(p => p.Column_ID == columnId).Position;
                 }
 
                 return colDto.OrderBy(c => c.Position).ToList();
@@ -362,11 +360,9 @@ namespace ReportingConfig.DataAccess
             // only filled in when it was empty.
             using (var dbContext = new ReportConfigContext2005(connString))
             {
-                // This read sits outside the try block, so a failure to read propagates instead of
-                // returning false.
-                var schemaVersion = dbContext.SchemaVersions.ToList();
                 try
                 {
+                    var schemaVersion = dbContext.SchemaVersions.ToList();
                     // The test is a write: it needs update rights on SchemaVersions. With no
                     // SchemaVersions row, Last() throws and the method returns false.
                     schemaVersion.Last().LastAccess = DateTime.Now;
@@ -416,9 +412,9 @@ namespace ReportingConfig.DataAccess
                         task.CallHistories.OrderByDescending(ch => ch.CallHistory_ID).ToList();
                     if (callHistories.Any())
                     {
-                        // If that call history has no runs, First() throws
-                        // InvalidOperationException.
-                        callDate = callHistories.First().Runs.OrderByDescending(r => r.Run_ID).ToList().First().CallDate;
+                        // If that call history has no runs, the date stays empty.
+                        var lastRun = callHistories.First().Runs.OrderByDescending(r => r.Run_ID).FirstOrDefault();
+                        if (lastRun != null) callDate = lastRun.CallDate;
                     }
                 }
 
