@@ -24,7 +24,7 @@ namespace Extensions
                 JSON.Parameters.SerializeNullValues = serializeNullValues;
 
                 // A non-empty FunctionName wraps the output as Name('json').
-                Json = !String.IsNullOrEmpty(FunctionName) ? FunctionName + "('" + JSON.ToJSON(value ?? string.Empty) + "')" : JSON.ToJSON(value ?? string.Empty);
+                Json = !String.IsNullOrEmpty(FunctionName) ? FunctionName + "('" + JSON.ToJSON(value ?? string.Empty).Replace("\\", "\\\\").Replace("'", "\\'") + "')" : JSON.ToJSON(value ?? string.Empty);
             }
 
             catch (NullReferenceException) { Json = String.Empty; }
