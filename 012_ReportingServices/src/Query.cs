@@ -27,7 +27,9 @@ namespace ReportingServices
 
     public int GetHashCode(Query obj)
     {
-      return obj.GetHashCode();
+      int hash = (obj.SQL == null) ? 0 : obj.SQL.GetHashCode();
+      hash = (hash * 397) ^ ((obj.Type == null) ? 0 : obj.Type.GetHashCode());
+      return (hash * 397) ^ obj.Timeout;
     }
 
     public bool Equals(Query other)
