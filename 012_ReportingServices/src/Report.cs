@@ -202,30 +202,36 @@ namespace ReportingServices
           // fewer, so the recursion ends.
           Parameters.Remove(Key);
 
-          if (Value != null)
+          try
           {
-            foreach (string SubValue in Value)
+            if (Value != null)
             {
-              Query NewQuery = new Query
+              foreach (string SubValue in Value)
               {
-                Name = Query.Name,
-                Description = Query.Description.Replace("<%" + Key + "%>", SubValue),
-                SQL = Query.SQL.Replace("<%" + Key + "%>", SubValue),
-                Timeout = Query.Timeout,
-                Type = Query.Type
-              };
+                Query NewQuery = new Query
+                {
+                  Name = Query.Name,
+                  Description = Query.Description.Replace("<%" + Key + "%>", SubValue),
+                  SQL = Query.SQL.Replace("<%" + Key + "%>", SubValue),
+                  Timeout = Query.Timeout,
+                  Type = Query.Type
+                };
 
-              GetSQLQueries(NewQuery);
+                GetSQLQueries(NewQuery);
+              }
             }
           }
-
-          // Restored so that later source queries and PreAndPostProcessing still see the
-          // parameter.
-          Parameters.Add(Key, Value);
+          finally
+          {
+            // Restored so that later source queries and PreAndPostProcessing still see the
+            // parameter.
+            Parameters.Add(Key, Value);
+          }
         }
       }
-      catch
+      catch (Exception Ex)
       {
+        Trace.Tracing.Default.TryLogException("ReportingServices::Report:GetSQLQueries:Error resolving parameters", Ex);
       }
     }
 
@@ -240,8 +246,8 @@ namespace ReportingServices
             try
             {
               string File = Path.Combine(Application.StartupPath, "Reports", Query.Description + ".txt");
-              // Only the Query type creates the Reports directory here.
-              if (Query.Type == "Query") Directory.CreateDirectory(Path.GetDirectoryName(File));
+              // Both types write a CSV, so both create the Reports directory here.
+              Directory.CreateDirectory(Path.GetDirectoryName(File));
             }
             catch (Exception)
             {
@@ -349,11 +355,13 @@ namespace ReportingServices
 
     private void SendReport()
     {
+      MailMessage Mail = new MailMessage();
+      SmtpClient Sendmail = null;
+
       try
       {
         Trace.Tracing.Default.LogObject(Level.Message, "ReportingServices::Report:SendReport:Sending report by mail", this);
 
-        MailMessage Mail = new MailMessage();
         MailAddress Sender = new MailAddress(MailSender, MailSenderName);
 
         Mail.Priority = MailPriority.Low;
@@ -377,7 +385,7 @@ namespace ReportingServices
 
         // Credentials and SSL are applied only when a user name is set. Otherwise the client keeps
         // its default settings.
-        var Sendmail = !string.IsNullOrEmpty(MailUserName) ? new SmtpClient
+        Sendmail = !string.IsNullOrEmpty(MailUserName) ? new SmtpClient
         {
           Host = MailServer, 
           Port = MailServerPort, 
@@ -398,6 +406,11 @@ namespace ReportingServices
         Trace.Tracing.Default.TryLogException("ReportingServices::Report:SendReport:Error sending mail", Ex);
         // Send failures are also written to the Windows event log, because Run does not see them.
         EventLog.WriteEntry(Application.ProductName, Ex.RemoveExceptionPath(), EventLogEntryType.Error);
+      }
+      finally
+      {
+        Mail.Dispose();
+        Sendmail?.Dispose();
       }
 
       Trace.Tracing.Default.LeaveMethod(Level.Verbose, this, "ReportingServices::Report:SendReport");
@@ -467,9 +480,9 @@ namespace ReportingServices
 
     private void SQLDebugOutput(object sender, OdbcInfoMessageEventArgs e)
     {
-      foreach (SqlError Error in e.Errors)
+      foreach (OdbcError Error in e.Errors)
       {
-        if (Error.Class > 0) throw new Exception(Error.Message);
+        if (Error.NativeError > 0) throw new Exception(Error.Message);
 
         Trace.Tracing.Default.LogString(Level.Message, "ReportingServices::Report:ExecuteQueries:SQL run command message", Error.Message);
       }
