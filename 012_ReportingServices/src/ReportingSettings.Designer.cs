@@ -626,6 +626,7 @@ namespace ReportingServices
             this.comboBoxReportExportFilter.Size = new System.Drawing.Size(525, 22);
             this.comboBoxReportExportFilter.TabIndex = 2;
             this.comboBoxReportExportFilter.TextUpdate += new System.EventHandler(this.comboBoxReportExportFilter_TextUpdate);
+            this.comboBoxReportExportFilter.SelectedIndexChanged += new System.EventHandler(this.comboBoxReportExportFilter_TextUpdate);
             // 
             // label9
             // 
