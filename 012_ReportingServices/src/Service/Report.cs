@@ -165,6 +165,8 @@ namespace ReportingServices.Service
 				}
 				Parameters.Remove(Key);
 
+				try
+				{
 				if (Values != null)
 					foreach (string Value in Values)
 					{
@@ -179,10 +181,10 @@ namespace ReportingServices.Service
 
 						GetSQLQueries(ExtendedQuery);
 					}
-
-				Parameters.Add(Key, Values);
+				}
+				finally { Parameters.Add(Key, Values); }
 			}
-			catch { }
+			catch (Exception Exception) { Tracing.Default.TryLogException("ReportingServices::Report:GetSQLQueries:Error resolving parameters", Exception); }
 		}
 
 		private void ExecuteQueries()
@@ -195,7 +197,7 @@ namespace ReportingServices.Service
 					case "Procedure":
 						try
 						{
-							if (Query.Type == "Query") Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(Application.StartupPath, "Reports", Query.Description + ".txt")));
+							Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(Application.StartupPath, "Reports", Query.Description + ".txt")));
 							if (Type == "7j") Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(Application.StartupPath, "Reports", "JSON", Query.Description + ".json")));
 						}
 						catch (Exception) { }
@@ -291,7 +293,8 @@ namespace ReportingServices.Service
 			try
 			{
 				Tracing.Default.LogObject(Level.Message, "ReportingServices::Report:SendReport:Sending report by mail", this);
-				MailMessage MailMessage = new MailMessage();
+				using (MailMessage MailMessage = new MailMessage())
+				{
 				MailAddress MailAddress = new MailAddress(MailSender, MailSenderName);
 				MailMessage.Priority = MailPriority.Low;
 				MailMessage.From = MailAddress;
@@ -313,7 +316,8 @@ namespace ReportingServices.Service
 				SmtpClient SMTPClient;
 				if (!String.IsNullOrEmpty(MailUserName)) SMTPClient = new SmtpClient { Host = MailServer, Port = MailServerPort, UseDefaultCredentials = false, Credentials = new NetworkCredential(MailUserName, MailPassword), EnableSsl = MailSSLEnabled };
 				else SMTPClient = new SmtpClient {Host = MailServer, Port = MailServerPort};
-				SMTPClient.Send(MailMessage);
+				using (SMTPClient) SMTPClient.Send(MailMessage);
+				}
 
 				Tracing.Default.LogObject(Level.Message, "ReportingServices::Report:SendReport:Report sent", this);
 			}
@@ -378,9 +382,9 @@ namespace ReportingServices.Service
 		}
 		void SQLDebugOutput(object sender, OdbcInfoMessageEventArgs e)
 		{
-			foreach (SqlError SQLInfo in e.Errors)
+			foreach (OdbcError SQLInfo in e.Errors)
 			{
-				if (SQLInfo.Class > 0) throw new Exception(SQLInfo.Message);
+				if (SQLInfo.NativeError > 0) throw new Exception(SQLInfo.Message);
 				Tracing.Default.LogString(Level.Message, "ReportingServices::Report:ExecuteQueries:SQL run command message", SQLInfo.Message);
 			}
 		}
