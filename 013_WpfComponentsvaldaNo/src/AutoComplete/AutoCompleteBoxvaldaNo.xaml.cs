@@ -87,9 +87,10 @@ namespace WpfComponentsvaldaNo.AutoComplete
             if ((e.AddedItems.Count <= 0)) return;
             var itemsSearched = boxAutoComplete.SearchText;
             var selectedItem = e.AddedItems[0].ToString();
-            // An entry already present in the search text is not appended again; clearing the
-            // selection drops the duplicate pick.
-            if (!itemsSearched.Contains(selectedItem))
+            // An entry already chosen before the last separator is not appended again; clearing
+            // the selection drops the duplicate pick.
+            var chosenItems = itemsSearched.Split(ItemsSeparator[0]).Reverse().Skip(1).Select(s => s.Trim()).ToList();
+            if (!chosenItems.Contains(selectedItem))
             {
                 if (string.IsNullOrEmpty(itemsSearched))
                 {
@@ -124,10 +125,13 @@ namespace WpfComponentsvaldaNo.AutoComplete
                 : itemsSearched.Substring(itemsSearched.LastIndexOf(ItemsSeparator[0]) + 1).Trim();
 
             var itemsFilters = new List<string>();
+            // Entries before the last separator are the ones already chosen; the last segment is
+            // still being typed.
+            var chosenItems = itemsSearched.Split(ItemsSeparator[0]).Reverse().Skip(1).Select(s => s.Trim()).ToList();
             // Each entry is cast to string, so a non-string entry throws InvalidCastException.
             foreach (string item in ItemsSource)
             {
-                if (!itemsSearched.Contains(item) && item.StartsWith(textToFilter))
+                if (!chosenItems.Contains(item) && item.StartsWith(textToFilter))
                 {
                     itemsFilters.Add(item);
                 }
