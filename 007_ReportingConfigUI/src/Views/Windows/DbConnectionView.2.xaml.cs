@@ -136,6 +136,10 @@ namespace ReportingConfig.UI.Views.Windows
                ViewModel.WorkStarted -= this.WorkStarted;
                ViewModel.WorkEnded -= this.WorkEnded;
                base.OnClosing(e);
+               if (!e.Cancel)
+               {
+                    Messenger.Default.Unregister(this);
+               }
           }
 
           private void showWindow(ShowDbConnectionViewArgs args)
