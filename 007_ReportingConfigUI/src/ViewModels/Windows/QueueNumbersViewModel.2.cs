@@ -265,13 +265,15 @@ namespace ReportingConfig.UI.ViewModels.Windows
 
 		private void OnQueueNumbersEdit(QueueNumbersEditArgs queueNumbersEditArgs)
 		{
+			// A new queue or report is being edited, so toggles for the previous one are dropped
+			// without saving, and the cleared count is sent for it before the ids change.
+			if (dirtyQueueNumbers.Count > 0)
+			{
+				ClearChanges();
+			}
+
 			reportId = queueNumbersEditArgs.ReportId;
 			queueId = queueNumbersEditArgs.QueueId;
-
-			// A new queue or report is being edited, so toggles for the previous one are dropped
-			// without saving.
-			dirtyQueueNumbers.Clear();
-			RaisePropertyChanged("IsDirty");
 
 			LoadData();
 		}
