@@ -113,6 +113,10 @@ namespace ReportingConfig.UI.ViewModels.UserControls
                 ProgressDialogVm.ProgressMessage = RcLocalization.ProgressDialog_ProgressMessage_SaveDatabases;
                 Task.Factory.StartNew(Save).ContinueWith(t =>
                 {
+                    if (t.IsFaulted)
+                    {
+                        SiAuto.Main.LogException(t.Exception);
+                    }
                     SiAuto.Main.LogMessage("Closing Velvodex Group Progressbar...");
                     RaiseWorkEndedEvent();
                 }, TaskScheduler.FromCurrentSynchronizationContext());
@@ -128,11 +132,14 @@ namespace ReportingConfig.UI.ViewModels.UserControls
             SiAuto.Main.EnterMethod(this, "Save");
             if (IsDirty)
             {
+                lock (dirtyDatabases)
+                {
                 foreach (var database in dirtyDatabases)
                 {
                     reportConfigRepository.SetDatabaseRetentionPeriod(database.DataProtectionRetentionPeriod_ID, database.RetentionPeriod);
                 }
                 ClearChanges();
+                }
             }
             SiAuto.Main.LeaveMethod(this, "Save");
         }
@@ -190,10 +197,13 @@ namespace ReportingConfig.UI.ViewModels.UserControls
         private void OnDatabaseRetentionPeriodChanged(DatabaseRetentionPeriodSetArgs DatabaseSelectedChangedArgs)
         {
             var dirtyItem = Databases.FirstOrDefault(db => db.DataProtectionRetentionPeriod_ID == DatabaseSelectedChangedArgs.Id);
-            if (dirtyItem != null && !dirtyDatabases.Contains(dirtyItem))
+            lock (dirtyDatabases)
             {
-                dirtyDatabases.Add(dirtyItem);
-                TriggerChange();
+                if (dirtyItem != null && !dirtyDatabases.Contains(dirtyItem))
+                {
+                    dirtyDatabases.Add(dirtyItem);
+                    TriggerChange();
+                }
             }
         }
 
@@ -223,15 +233,20 @@ namespace ReportingConfig.UI.ViewModels.UserControls
         private void LoadData()
         {
             SiAuto.Main.EnterMethod(this, "LoadData");
+            var loadReportId = reportId;
             var bw = new BackgroundWorker();
 
             bw.DoWork += (sender, args) =>
             {
-                args.Result = reportConfigRepository.GetAllDatabases(reportId);
+                args.Result = reportConfigRepository.GetAllDatabases(loadReportId);
             };
 
             bw.RunWorkerCompleted += (sender, args) =>
             {
+                if (loadReportId != reportId)
+                {
+                    return;
+                }
                 Databases.Clear();
                 foreach (var database in (List<DatabaseDto>)args.Result)
                 {
@@ -249,7 +264,10 @@ namespace ReportingConfig.UI.ViewModels.UserControls
 
         private void ClearChanges()
         {
-            dirtyDatabases.Clear();
+            lock (dirtyDatabases)
+            {
+                dirtyDatabases.Clear();
+            }
             TriggerChange();
         }
 
