@@ -193,12 +193,17 @@ namespace ReportingConfig.UI.ViewModels.Windows
 
         private void OnCustomFilterFieldsEdit(CustomFilterFieldsEditArgs customFilterFieldsEditArgs)
         {
+            // Changes made for a previously shown filter are dropped, and the cleared dirty count
+            // is sent for that filter before the ids change.
+            if (dirtyCustomFilterFields.Count > 0)
+            {
+                ClearChanges();
+            }
+
             // The ids must be set before LoadData, because both the query and the new entries read
             // these fields.
             reportId = customFilterFieldsEditArgs.ReportId;
             customFilterId = customFilterFieldsEditArgs.CustomFilterId;
-            dirtyCustomFilterFields.Clear();
-            RaisePropertyChanged("IsDirty");
 
             LoadData();
         }
