@@ -130,10 +130,10 @@ namespace ReportingConfig.UI.ViewModels.UserControls
                 // Only entries that differ from the target are toggled, so SetSelected is called
                 // once per real change and each one reaches the dirty list through the selection
                 // message.
-                foreach (var velvodexGroup in Employees.Where(sg => sg.Selected != value))
+                foreach (var employee in Employees.Where(sg => sg.Selected != value))
                 {
                     var selected = value == true ? true : false;
-                    velvodexGroup.SetSelected(selected);
+                    employee.SetSelected(selected);
                 }
 
                 RaisePropertyChanged(IsAllSelectedPropertyName);
@@ -274,16 +274,16 @@ namespace ReportingConfig.UI.ViewModels.UserControls
         /// Toggling an entry a second time undoes the first change, so it is removed from the dirty
         /// list instead of being added twice.
         /// </summary>
-        private void OnEmployeeSelectedChanged(EmployeeSelectedChangedArgs EmployeeSelectedChangedArgs)
+        private void OnEmployeeSelectedChanged(EmployeeSelectedChangedArgs employeeSelectedChangedArgs)
         {
-            var velvodexGroup = Employees.FirstOrDefault(sg => sg.DataProtectionEmployees_ID == EmployeeSelectedChangedArgs.Id);
-            if (velvodexGroup != null)
+            var employee = Employees.FirstOrDefault(sg => sg.DataProtectionEmployees_ID == employeeSelectedChangedArgs.Id);
+            if (employee != null)
             {
                 lock (dirtyEmployees)
                 {
-                    if (!dirtyEmployees.Remove(velvodexGroup))
+                    if (!dirtyEmployees.Remove(employee))
                     {
-                        dirtyEmployees.Add(velvodexGroup);
+                        dirtyEmployees.Add(employee);
                     }
                 }
 
