@@ -193,6 +193,7 @@ namespace ReportingConfig.DataAccess
                     // A negative retention value means keep the current retention period.
                     task.RetentionPeriodTime = retentionPeriodTime < 0 ? task.RetentionPeriodTime : retentionPeriodTime;
                     task.WithLegend = withLegend;
+                    task.DataProtectionDelete = dataProtectionDelete;
                     task.JoinTransferredCalls = joinTransferredCalls;
 
                     context.SaveChanges();

@@ -22,21 +22,28 @@ namespace SharedExtensions
 
       m_FileName = FileName;
 
-      // Only one write lock per file is allowed
-      if (!FileLocks.Identifier.TryGetValue(m_FileName, out m_ReaderWriterLockSlim)) m_ReaderWriterLockSlim = new ReaderWriterLockSlim(LockRecursionPolicy.NoRecursion);
+      // Only one write lock per file is allowed. A lock that was removed from the table while
+      // this thread waited on it is left, and the one now in the table is taken instead.
+      while (true)
+      {
+        m_ReaderWriterLockSlim = FileLocks.Identifier.GetOrAdd(m_FileName, Name => new ReaderWriterLockSlim(LockRecursionPolicy.NoRecursion));
 
-      FileLocks.Identifier[m_FileName] = m_ReaderWriterLockSlim;
+        m_ReaderWriterLockSlim.EnterWriteLock();
 
-      m_ReaderWriterLockSlim.EnterWriteLock();
+        if (FileLocks.Identifier.TryGetValue(m_FileName, out ReaderWriterLockSlim Current) && Current == m_ReaderWriterLockSlim) break;
+        m_ReaderWriterLockSlim.ExitWriteLock();
+      }
     }
 
     public void Dispose()
     {
       if (!m_Lock) return;
 
-      m_ReaderWriterLockSlim.ExitWriteLock();
-
+      // Removed while still held (the entry is this lock), so a thread that then gets this lock
+      // sees that it is gone.
       FileLocks.Identifier.TryRemove(m_FileName, out m_ReaderWriterLockSlim);
+
+      m_ReaderWriterLockSlim.ExitWriteLock();
     }
   }
 }

@@ -10,8 +10,8 @@ namespace ReportingServices
     {
         /// <summary>
         /// This class holds one report's settings as loaded from, and saved to, its registry
-        /// subkey. The dictionary keys of LinkedServers and Queries are the one-based slot numbers
-        /// as strings.
+        /// subkey. The dictionary keys of LinkedServers and Queries are the one-based positions as
+        /// strings, without gaps, and Save writes each to the slot of that number.
         /// </summary>
         internal class Property
         {
@@ -204,8 +204,8 @@ namespace ReportingServices
                     if (registryLinkedServers != null)
                     {
                         // Slots are numbered from 1 to MaxServers, and MaxServers defaults to 10
-                        // when it is missing. Empty slots are skipped, so the dictionary keys keep
-                        // the slot numbers and may have gaps.
+                        // when it is missing. Empty slots are skipped, and the kept entries are
+                        // numbered from 1 without gaps, as Save looks them up.
                         int MaxServers = Convert.ToInt32(registryLinkedServers.GetValue("MaxServers", 10).ToString());
 
                         for (int i = 1; i <= MaxServers; i++)
@@ -218,7 +218,7 @@ namespace ReportingServices
                             // An entry needs both an alias and a provider string to be kept.
                             if (NewServer.Alias != "" && NewServer.ProviderString != "")
                             {
-                                this.PropertiesCollection[node1.Tag.ToString()].LinkedServers.Add(i.ToString(), NewServer);
+                                this.PropertiesCollection[node1.Tag.ToString()].LinkedServers.Add((this.PropertiesCollection[node1.Tag.ToString()].LinkedServers.Count + 1).ToString(), NewServer);
                             }
                         }
                     }
@@ -270,7 +270,7 @@ namespace ReportingServices
 
                             if (Query.Description != "" && Query.SQL != "")
                             {
-                                this.PropertiesCollection[node1.Tag.ToString()].Queries.Add(i.ToString(), Query);
+                                this.PropertiesCollection[node1.Tag.ToString()].Queries.Add((this.PropertiesCollection[node1.Tag.ToString()].Queries.Count + 1).ToString(), Query);
                             }
                         }
                     }
@@ -890,9 +890,12 @@ namespace ReportingServices
             node1.ContextMenuStrip = this.contextMenuStripReportDelete;
             this.treeViewReports.Nodes["Root"].Nodes.Add(node1);
 
-            // The key is the number of reports after the add. For example, adding to a tree that
-            // already holds two reports gives the Tag "3".
-            node1.Tag = this.treeViewReports.Nodes["Root"].Nodes.Count.ToString();
+            // The key is the number of reports after the add, counted on while a report already
+            // holds it. For example, adding to a tree that holds the reports "1" and "2" gives the
+            // Tag "3", and so does adding to one that holds "2" after "1" was deleted.
+            int Key = this.treeViewReports.Nodes["Root"].Nodes.Count;
+            while (this.PropertiesCollection.ContainsKey(Key.ToString())) Key++;
+            node1.Tag = Key.ToString();
             node1.ContextMenuStrip = this.contextMenuStripReportDelete;
             this.PropertiesCollection.Add(node1.Tag.ToString(), NewProperty);
 

@@ -59,5 +59,50 @@ namespace ReportingServices.Tests
                 Assert.Equal(1, TestRegistry.GetValue("Report1", "RunNow"));
             }
         }
+
+        [Fact]
+        public void SaveAfterLoadingSlotsWithGapsAndAddingInPlaceOfADeletedReport_KeepsEveryReport()
+        {
+            TestRegistry.ClearReports();
+            TestRegistry.WriteReport("1", new object[] { "Name", "First", "Enabled", 1 });
+            TestRegistry.WriteReport("2", new object[] { "Name", "Second", "Enabled", 1 });
+            // Slot 1 of each list is empty and slot 2 filled.
+            using (RegistryKey servers = Registry.LocalMachine.CreateSubKey(TestRegistry.ReportsKey + @"\2\LinkedServers"))
+            {
+                servers.SetValue("LinkedServer2.Alias", "Remote");
+                servers.SetValue("LinkedServer2.ProviderString", "Provider=remote");
+                servers.SetValue("MaxServers", 2, RegistryValueKind.DWord);
+            }
+            using (RegistryKey queries = Registry.LocalMachine.CreateSubKey(TestRegistry.ReportsKey + @"\2\Queries"))
+            {
+                queries.SetValue("Query2.Description", "Calls");
+                queries.SetValue("Query2", new[] { "SELECT queue FROM calls" }, RegistryValueKind.MultiString);
+                queries.SetValue("MaxQueries", 2, RegistryValueKind.DWord);
+            }
+
+            using (var form = new ReportingSettings())
+            using (var closer = new Timer { Interval = 200 })
+            {
+                closer.Tick += (s, e) => { foreach (Form open in Application.OpenForms.Cast<Form>().Where(f => f != form).ToList()) open.Close(); };
+                closer.Start();
+                form.Show();
+                var tree = (TreeView)typeof(ReportingSettings).GetField("treeViewReports", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                TreeNode root = tree.Nodes["Root"];
+
+                Click(form, "buttonLoad_Click");
+                tree.SelectedNode = root.Nodes.Cast<TreeNode>().Single(n => n.Text == "First");
+                Click(form, "toolStripMenuReportDelete_Click");
+                tree.SelectedNode = root;
+                Click(form, "toolStripMenuReportNew_Click");
+                Click(form, "buttonSave_Click");
+            }
+
+            Assert.Equal(new[] { "2", "3" }, TestRegistry.ReportKeys());
+            Assert.Equal("Second", TestRegistry.GetValue("2", "Name"));
+            using (RegistryKey servers = Registry.LocalMachine.OpenSubKey(TestRegistry.ReportsKey + @"\2\LinkedServers"))
+                Assert.Equal("Remote", servers.GetValue("LinkedServer1.Alias"));
+            using (RegistryKey queries = Registry.LocalMachine.OpenSubKey(TestRegistry.ReportsKey + @"\2\Queries"))
+                Assert.Equal(new[] { "SELECT queue FROM calls" }, queries.GetValue("Query1"));
+        }
     }
 }

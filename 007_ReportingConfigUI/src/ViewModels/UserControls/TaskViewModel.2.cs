@@ -1339,15 +1339,16 @@ namespace ReportingConfig.UI.ViewModels.UserControls
 					try
 					{
 						// Runs only when IsDirty is set; a change to triggers alone skips the row
-						// update and goes straight to the trigger block below. The two extra
-						// arguments are always -1 and false here.
+						// update and goes straight to the trigger block below. The retention
+						// period is -1, which keeps the stored one, and the data-protection flag
+						// is passed on as stored, since this panel edits neither.
 						reportConfigRepository.UpdateTask(taskId, languageId, taskName, this.CreationDate,
 														  this.SelectedRange, (int)this.selectedCalendarValue.Code,
 														  this.TaskEmails, 
 														  this.pdfTemplate == "-" ? null : pdfTemplate,
 														  this.htmlTemplate, this.PasswordSecured,
 														  this.ReportWithCharts, this.TaskEmailSubject, this.CustomNamePrefix, this.IntervalValue, -1,
-														  this.ReportWithLegend, false, this.JoinTransferredCalls);
+														  this.ReportWithLegend, reportConfigRepository.GetTask(taskId).DataProtectionDelete, this.JoinTransferredCalls);
 
 						SiAuto.Main.LogMessage("Task (TaskId: " + TaskId + ") has been saved to DB successfully.");
 
