@@ -284,7 +284,7 @@ namespace ReportingServices
                 // The first character of the culture's list separator, for example ';' under de-DE
                 // or ',' under en-US.
                 char ListSeparator = CultureInfo.CurrentCulture.TextInfo.ListSeparator[0];
-                // Wraps every field. Values are written as they are, without escaping.
+                // Wraps every field; CsvField escapes the values.
                 string FieldEnclosure = ExportFilterParameter;
 
                 // The header is written only for exactly "InternalCSV", but rows are written for
@@ -303,7 +303,7 @@ namespace ReportingServices
                 {
                   foreach (DataRow Row in DataTable.Rows)
                   {
-                    string Line = DataTable.Columns.Cast<DataColumn>().Aggregate(string.Empty, (Current, Column) => Current + FieldEnclosure + Row[Column] + FieldEnclosure + ListSeparator);
+                    string Line = DataTable.Columns.Cast<DataColumn>().Aggregate(string.Empty, (Current, Column) => Current + CsvField(Row[Column].ToString(), FieldEnclosure, ListSeparator) + ListSeparator);
 
                     Line = Line.TrimEnd(ListSeparator);
                     Writer.Write(Line);
@@ -351,6 +351,16 @@ namespace ReportingServices
             break;
         }
       }
+    }
+
+    /// <summary>
+    /// One CSV field: the value inside the enclosure, with the enclosure doubled within it. Without
+    /// an enclosure, a value holding the separator, a quote or a line break is put in quotes.
+    /// </summary>
+    private static string CsvField(string Value, string FieldEnclosure, char ListSeparator)
+    {
+      if (FieldEnclosure.Length == 0 && Value.IndexOfAny(new[] { ListSeparator, '"', '\r', '\n' }) >= 0) FieldEnclosure = "\"";
+      return FieldEnclosure.Length == 0 ? Value : FieldEnclosure + Value.Replace(FieldEnclosure, FieldEnclosure + FieldEnclosure) + FieldEnclosure;
     }
 
     private void SendReport()

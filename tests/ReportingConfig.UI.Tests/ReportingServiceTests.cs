@@ -42,14 +42,27 @@ namespace ReportingConfig.UI.Tests
                 Assert.Single(server.Requests));
         }
 
-        [Fact]
-        public void GenerateReport_ForADateRange_SendsTheDaysInSortableForm()
+        [Theory]
+        [InlineData("Custom report", "custom-normal")]
+        [InlineData("Delete Customer-Data", "standard-normal")]
+        public void GenerateReport_ForADateRange_SendsTheDaysInSortableForm(string reportType, string kind)
         {
-            ReportingService.GenerateReport(7, "Custom report", new DateTime(2020, 1, 1), new DateTime(2020, 1, 31, 23, 59, 59));
+            ReportingService.GenerateReport(7, reportType, new DateTime(2020, 1, 1), new DateTime(2020, 1, 31, 23, 59, 59));
 
-            Assert.Equal("/?Action=GenerateReport&Type=6&custom-normal=&TaskId=7&UserName=" + Environment.UserName +
+            Assert.Equal("/?Action=GenerateReport&Type=6&" + kind + "=&TaskId=7&UserName=" + Environment.UserName +
                          "&FirstDay=2020-01-01T00:00:00&LastDay=2020-01-31T23:59:59&Timeout=3600",
                 Assert.Single(server.Requests));
+        }
+
+        [Fact]
+        public void LiveReportAndTaskDeletion_SendTheTaskNameWhole()
+        {
+            ReportingService.GenerateLiveReport(7, "Sales & Support #1");
+            ReportingService.DeleteNorderiaTask("Sales & Support #1");
+
+            Assert.Equal(new[] { "/?Action=GenerateReport&Type=6&standard-live=&TaskId=7&ReportName=Sales%20%26%20Support%20%231&UserName=" + Environment.UserName + "&Timeout=3600",
+                                 "/?Action=GenerateReport&Type=6&norderia=&norderia-action=Delete&TaskName=Sales%20%26%20Support%20%231&Timeout=3600" },
+                server.Requests);
         }
 
         [Theory]

@@ -235,6 +235,20 @@ namespace ReportingConfig.UI.Tests
         }
 
         [Fact]
+        public void ReportList_GenerateAndHistory_WithNoReportSelected_SendNothing()
+        {
+            var list = new ReportConfigListViewModel(repository);
+            var sent = 0;
+            Messenger.Default.Register<GenerateReportArgs>(this, args => sent++);
+            Messenger.Default.Register<HistoricalReportsArgs>(this, args => sent++);
+
+            Execute(list, "GenerateReportCommand");
+            Execute(list, "HistoricalReportsCommand");
+
+            Assert.Equal(0, sent);
+        }
+
+        [Fact]
         public void ReportGeneration_GenerateReport_RequestsTheSelectedTaskFromReportingServices()
         {
             ExecutionModusSpecifier.ServerName = "127.0.0.1";

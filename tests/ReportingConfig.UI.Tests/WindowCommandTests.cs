@@ -7,10 +7,12 @@ using System.Linq;
 using System.Net;
 using System.Reflection;
 using System.Threading;
+using GalaSoft.MvvmLight.Messaging;
 using Gurock.SmartInspect;
 using ReportingConfig.Business.Repositories;
 using ReportingConfig.UI.Configuration;
 using ReportingConfig.UI.Enums;
+using ReportingConfig.UI.MessengerArgs;
 using ReportingConfig.UI.ViewModels.ItemTemplates;
 using ReportingConfig.UI.ViewModels.Windows;
 using Xunit;
@@ -129,6 +131,19 @@ namespace ReportingConfig.UI.Tests
             viewModel.ExecuteTaskOldCommand.Execute(null);
 
             Assert.Equal("/?Action=GenerateReport&Type=6&historical-old=&CallHistoryId=43&UserName=" + Environment.UserName + "&Timeout=3600", Requested());
+        }
+
+        [Fact]
+        public void ConnectionConfigs_SelectingAConfig_AnnouncesItsId()
+        {
+            var viewModel = new ConnectionConfigListViewModel(Repository());
+            var announced = -1;
+            Messenger.Default.Register<SelectedConnectionConfigChangedArgs>(this, args => announced = args.Id);
+
+            viewModel.SelectedConnectionConfig = new ConnectionConfigEntryViewModel(Repository()) { Id = 5 };
+            Messenger.Default.Unregister(this);
+
+            Assert.Equal(5, announced);
         }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Configuration;
 using System.IO;
@@ -71,6 +72,24 @@ namespace ReportingServices.Tests
             string separator = System.Globalization.CultureInfo.CurrentCulture.TextInfo.ListSeparator.Substring(0, 1);
             Assert.Equal(expected.Select(l => l.Replace(",", separator)), File.ReadAllLines(csv));
             Assert.Equal(new[] { csv }, report.MailAttachments);
+        }
+
+        [Fact]
+        public void CsvValuesHoldingTheSeparatorAQuoteOrALineBreak_StayOneField()
+        {
+            char separator = System.Globalization.CultureInfo.CurrentCulture.TextInfo.ListSeparator[0];
+            TestRegistry.ClearReports();
+            TestRegistry.WriteReport("Escape", new object[] { "Name", "Escape", "Enabled", 1, "RunNow", 1, "ExportFilter", "InternalCSV_WithoutHeaders" },
+                new[] { "Escape", $"SELECT 'a{separator}b', 'say \"hi\"', 'two' || chr(10) || 'lines', 'plain'", "Query" });
+            string csv = Path.Combine(Application.StartupPath, "Reports", "Escape.csv");
+            File.Delete(csv);
+            var database = new DatabaseParameters(ConfigurationManager.ConnectionStrings["Master"].ConnectionString);
+            Database.Start(database);
+
+            new Report("Escape", null).Run(database);
+            Database.Stop();
+
+            Assert.Equal($"\"a{separator}b\"{separator}\"say \"\"hi\"\"\"{separator}\"two\nlines\"{separator}plain" + Environment.NewLine, File.ReadAllText(csv));
         }
     }
 }

@@ -100,9 +100,9 @@ namespace ReportingConfig.UI.Communication
             SiAuto.Main.EnterMethod(Level.Debug, "GenerateReport");
             try
             {
-                // Only Custom versus standard is distinguished here; other type names fall back to
-                // standard-normal.
-                string temp = reportType.Contains("Custom") ? "custom-normal=" : "standard-normal=";
+                // Only Custom versus standard is distinguished here; other type names, "Customer"
+                // ones included, fall back to standard-normal.
+                string temp = reportType.Contains("Custom") && !reportType.Contains("Customer") ? "custom-normal=" : "standard-normal=";
 
                 // Dates use the sortable "s" format, e.g. 2020-01-31T00:00:00, which needs no URL
                 // escaping.
@@ -141,9 +141,8 @@ namespace ReportingConfig.UI.Communication
             SiAuto.Main.EnterMethod(Level.Debug, "GenerateReport");
             try
             {
-                // taskName is inserted unescaped, so names with '&', '#' or spaces change the
-                // query.
-                var url = $@"http://{ExecutionModusSpecifier.ServerName}:{Port}/?Action=GenerateReport&Type=6&standard-live=&TaskId={taskId}&ReportName={taskName}&UserName={UserName}&Timeout={Timeout}";
+                // taskName is escaped, so names with '&', '#' or spaces arrive whole.
+                var url = $@"http://{ExecutionModusSpecifier.ServerName}:{Port}/?Action=GenerateReport&Type=6&standard-live=&TaskId={taskId}&ReportName={Uri.EscapeDataString(taskName)}&UserName={UserName}&Timeout={Timeout}";
                 SiAuto.Main.LogString(Level.Message, "ReportConfig::ReportingService:GenerateLiveReport:RequestUrl", url);
                 var response = ReportGenerator.SendRequest(url, int.Parse(Timeout));
                 SiAuto.Main.LogString(Level.Message, "ReportConfig::ReportingService:GenerateLiveReport:Response", response);
@@ -310,7 +309,7 @@ namespace ReportingConfig.UI.Communication
 
         public static string DeleteNorderiaTask(string taskName)
         {
-            var url = $@"http://{ExecutionModusSpecifier.ServerName}:{Port}/?Action=GenerateReport&Type=6&norderia=&norderia-action=Delete&TaskName={taskName}&Timeout={Timeout}";
+            var url = $@"http://{ExecutionModusSpecifier.ServerName}:{Port}/?Action=GenerateReport&Type=6&norderia=&norderia-action=Delete&TaskName={Uri.EscapeDataString(taskName)}&Timeout={Timeout}";
             SiAuto.Main.LogString(Level.Message, "ReportConfig::ReportingService:DeleteNorderiaTask:RequestUrl", url);
             var result = ReportGenerator.SendRequest(url, int.Parse(Timeout));
             return result;

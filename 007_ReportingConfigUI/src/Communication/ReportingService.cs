@@ -86,8 +86,8 @@ namespace ReportingConfig.UI.Communication
         }
 
         /// <summary>
-        /// Only "Custom" is tested here, so any type containing it, "Customer" included, is sent as
-        /// custom-normal and everything else as standard-normal. Dates use the sortable "s" format,
+        /// A type containing "Custom" but not "Customer" is sent as custom-normal and everything
+        /// else as standard-normal. Dates use the sortable "s" format,
         /// yyyy-MM-ddTHH:mm:ss, with no offset.
         /// </summary>
         public static string GenerateReport(int taskId, string reportType, DateTime firstDate, DateTime lastDate)
@@ -99,7 +99,7 @@ namespace ReportingConfig.UI.Communication
                 var requestUrl =
                     string.Format(
                         "http://{0}:{1}/Report.html?Action=GenerateReport&Type=6&{2}&TaskId={3}&UserName={4}&FirstDay={5:s}&LastDay={6:s}&Timeout={7}",
-                        ExecutionModusSpecifier.ServerName, Port, reportType.Contains("Custom") ? "custom-normal=" : "standard-normal=", taskId, UserName,
+                        ExecutionModusSpecifier.ServerName, Port, reportType.Contains("Custom") && !reportType.Contains("Customer") ? "custom-normal=" : "standard-normal=", taskId, UserName,
                         firstDate, lastDate, Timeout);
                 Main.LogString(Level.Message, "ReportConfig::ReportingService:GenerateReport:RequestUrl", requestUrl);
 
@@ -140,7 +140,7 @@ namespace ReportingConfig.UI.Communication
             {
                 var requestUrl =
                     string.Format("http://{0}:{1}/Report.html?Action=GenerateReport&Type=6&standard-live=&TaskId={2}&ReportName={3}&UserName={4}&Timeout={5}",
-                                  ExecutionModusSpecifier.ServerName, Port, taskId, taskName, UserName, Timeout);
+                                  ExecutionModusSpecifier.ServerName, Port, taskId, Uri.EscapeDataString(taskName), UserName, Timeout);
                 Main.LogString(Level.Message, "ReportConfig::ReportingService:GenerateLiveReport:RequestUrl", requestUrl);
 
                 response = ReportGenerator.SendRequest(requestUrl, int.Parse(Timeout));
@@ -322,7 +322,7 @@ namespace ReportingConfig.UI.Communication
         public static string DeleteNorderiaTask(string taskName)
         {
             var requestUrl = string.Format("http://{0}:{1}/Report.html?Action=GenerateReport&Type=6&norderia=&norderia-action=Delete&TaskName={2}&Timeout={3}",
-                                           ExecutionModusSpecifier.ServerName, Port, taskName, Timeout);
+                                           ExecutionModusSpecifier.ServerName, Port, Uri.EscapeDataString(taskName), Timeout);
             Main.LogString(Level.Message, "ReportConfig::ReportingService:DeleteNorderiaTask:RequestUrl", requestUrl);
 
             return ReportGenerator.SendRequest(requestUrl, int.Parse(Timeout));

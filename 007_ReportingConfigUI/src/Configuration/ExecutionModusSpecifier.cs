@@ -51,11 +51,12 @@ namespace ReportingConfig.UI.Configuration
                 {
                     if (root.DriveType == DriveType.Network)
                     {
-                        // The regex captures the text between the leading double backslash and the
-                        // next backslash, e.g. \\srv01\share gives "srv01".
+                        // The mapped drive whose DeviceID, e.g. "Z:", is the start drive gives the
+                        // server. The regex captures the text between the leading double backslash
+                        // and the next backslash, e.g. \\srv01\share gives "srv01".
                         var mos = new ManagementObjectSearcher("root\\CIMV2", "SELECT DeviceID, ProviderName FROM Win32_MappedLogicalDisk");
-                        if (mos != null) { foreach (var o in mos.Get()) { return Regex.Match(o["ProviderName"].ToString(), @"\\\\([^\\]+)").Groups[1].Value; } }
-                        return "localhost";
+                        if (mos != null) { foreach (var o in mos.Get()) { if (root.Name.StartsWith(o["DeviceID"].ToString(), StringComparison.OrdinalIgnoreCase)) return ServerName = Regex.Match(o["ProviderName"].ToString(), @"\\\\([^\\]+)").Groups[1].Value; } }
+                        return ServerName = "localhost";
                     }
                     // Removable, optical and other drive types are treated as local.
                     ServerName = "localhost";

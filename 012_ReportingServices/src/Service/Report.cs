@@ -259,7 +259,7 @@ namespace ReportingServices.Service
 							foreach (DataRow Row in DataTable.Rows)
 							{
 								string Line = DataTable.Columns.Cast<DataColumn>().Aggregate(String.Empty, 
-									(Current, Column) => Current + FieldEnclosure + (Row[Column] != null ? Row[Column].ToString() : null) + FieldEnclosure + ListSeparator
+									(Current, Column) => Current + CsvField(Row[Column] != null ? Row[Column].ToString() : String.Empty, FieldEnclosure, ListSeparator) + ListSeparator
 								);
 								Line = Line.TrimEnd(ListSeparator);
 								StreamWriter.Write(Line);
@@ -286,6 +286,16 @@ namespace ReportingServices.Service
 					SQLQuery.DataReaderCompleted?.Set();
 				}
 			}
+		}
+
+		/// <summary>
+		/// One CSV field: the value inside the enclosure, with the enclosure doubled within it. Without
+		/// an enclosure, a value holding the separator, a quote or a line break is put in quotes.
+		/// </summary>
+		private static string CsvField(string Value, string FieldEnclosure, char ListSeparator)
+		{
+			if (FieldEnclosure.Length == 0 && Value.IndexOfAny(new[] { ListSeparator, '"', '\r', '\n' }) >= 0) FieldEnclosure = "\"";
+			return FieldEnclosure.Length == 0 ? Value : FieldEnclosure + Value.Replace(FieldEnclosure, FieldEnclosure + FieldEnclosure) + FieldEnclosure;
 		}
 
 		private void SendReport()

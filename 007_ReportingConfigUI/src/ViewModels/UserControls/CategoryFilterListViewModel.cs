@@ -103,12 +103,18 @@ namespace ReportingConfig.UI.ViewModels.UserControls
                 Task task = Task.Factory.StartNew(Save);
 
                 // The continuation has no options, so it also runs when Save throws, and the
-                // progress dialog is closed either way. FromCurrentSynchronizationContext captures
-                // the caller's context, so this has to be started from the UI thread.
+                // progress dialog is closed either way; a failure is then logged and shown.
+                // FromCurrentSynchronizationContext captures the caller's context, so this has to
+                // be started from the UI thread.
                 task.ContinueWith(t =>
                 {
                     SiAuto.Main.LogMessage("Closing Category Filter Progressbar...");
                     RaiseWorkEndedEvent();
+                    if (t.IsFaulted)
+                    {
+                        SiAuto.Main.LogException(t.Exception);
+                        System.Windows.MessageBox.Show(t.Exception.GetBaseException().Message);
+                    }
                 }, TaskScheduler.FromCurrentSynchronizationContext());
             }
         }

@@ -113,10 +113,15 @@ namespace ReportingConfig.UI.ViewModels.UserControls
                 // thread can be used.
                 Task task = Task.Factory.StartNew(Save);
                 // The continuation has no condition, so the dialog closes whether Save finished or
-                // threw.
+                // threw; a failure is then logged and shown.
                 task.ContinueWith((task2) => {
                     SiAuto.Main.LogMessage("Closing Velvodex Group Progressbar...");
                     RaiseWorkEndedEvent();
+                    if (task2.IsFaulted)
+                    {
+                        SiAuto.Main.LogException(task2.Exception);
+                        System.Windows.MessageBox.Show(task2.Exception.GetBaseException().Message);
+                    }
                 }, TaskScheduler.FromCurrentSynchronizationContext());
             }
         }

@@ -504,8 +504,8 @@ namespace ReportingConfig.UI.ViewModels.UserControls
 
         private void OnGenerateReport()
         {
-            // Assumes an entry is selected; with an empty list SelectedReportConfig is null and
-            // this throws.
+            // With an empty list or no selection there is no report to schedule.
+            if (SelectedReportConfig == null) return;
             Messenger.Default.Send(new GenerateReportArgs
                                         {
                                             ReportId = SelectedReportConfig.ReportConfigId,
@@ -516,8 +516,8 @@ namespace ReportingConfig.UI.ViewModels.UserControls
 
         private void OnHistoricalReports()
         {
-            // Like generating a report, this needs a selected entry and throws when none is
-            // selected.
+            // Like generating a report, this needs a selected entry.
+            if (SelectedReportConfig == null) return;
             Messenger.Default.Send(new HistoricalReportsArgs
                                         {
                                             ReportId = SelectedReportConfig.ReportConfigId,

@@ -467,6 +467,7 @@ namespace ReportingConfig.UI.ViewModels.UserControls
 
         private void OnGenerateReport()
         {
+            if (SelectedReportConfig == null) return;
             Messenger.Default.Send(new GenerateReportArgs
             {
                 ReportId = SelectedReportConfig.ReportConfigId,
@@ -477,6 +478,7 @@ namespace ReportingConfig.UI.ViewModels.UserControls
 
         private void OnHistoricalReports()
         {
+            if (SelectedReportConfig == null) return;
             Messenger.Default.Send(new HistoricalReportsArgs
             {
                 ReportId = SelectedReportConfig.ReportConfigId,

@@ -76,9 +76,9 @@ namespace ReportingConfig.UI.ViewModels.Windows
 
                 selectedConnectionConfig = value;
 
-                // Sent after the field is updated but before PropertyChanged. Handlers see the new
-                // selection while the Id sent comes from this view model's own Id property.
-                Messenger.Default.Send(new SelectedConnectionConfigChangedArgs { Id = Id });
+                // Sent after the field is updated but before PropertyChanged, with the new
+                // selection's Id (0 when the selection is cleared).
+                Messenger.Default.Send(new SelectedConnectionConfigChangedArgs { Id = value?.Id ?? 0 });
 
                 RaisePropertyChanged(SelectedConnectionConfigPropertyName);
             }

@@ -81,11 +81,11 @@ namespace ReportingConfig.UI.ViewModels.Windows
                 selectedConnectionConfig = value;
 
                 // This is sent after the field is updated and before PropertyChanged, so receivers
-                // run before bindings refresh. The message carries this view model's Id, not a
-                // value taken from the new selection.
+                // run before bindings refresh. The message carries the new selection's Id (0 when
+                // the selection is cleared).
                 Messenger.Default.Send(new SelectedConnectionConfigChangedArgs
                 {
-                    Id = Id
+                    Id = value?.Id ?? 0
                 });
 
                 // ReSharper disable once ExplicitCallerInfoArgument

@@ -317,8 +317,9 @@ namespace ReportingConfig.UI.ViewModels.Windows
                     reportConfigRepository.SetConnectionString(configConnectionString);
 
 
-                    // The loop ends only when a read returns exactly 100. A failed read keeps the
-                    // last value, so polling goes on. The first poll comes after a 2 s wait.
+                    // The loop ends when a read returns 100 or a negative failure code. A failed
+                    // read keeps the last value, so polling goes on. The first poll comes after a
+                    // 2 s wait.
                     var status = 0;
                     do
                     {
@@ -337,7 +338,7 @@ namespace ReportingConfig.UI.ViewModels.Windows
                             SiAuto.Main.LogException("ReportConfig::DbConnectionViewModel:OnInstallDB", e);
                         }
 
-                    } while (status != 100);
+                    } while (status >= 0 && status < 100);
                 }
                 else
                 {
