@@ -12,6 +12,21 @@ namespace ReportingServices.Tests
         private static void Click(Form form, string handler) =>
             typeof(ReportingSettings).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { form, EventArgs.Empty });
 
+        /// <summary>Runs the steps on the shown dialog, with its report tree and the tree's root.</summary>
+        private static void WithDialog(Action<ReportingSettings, TreeView, TreeNode> steps)
+        {
+            using (var form = new ReportingSettings())
+            using (var closer = new Timer { Interval = 200 })
+            {
+                // Message boxes are closed as soon as they show.
+                closer.Tick += (s, e) => { foreach (Form open in Application.OpenForms.Cast<Form>().Where(f => f != form).ToList()) open.Close(); };
+                closer.Start();
+                form.Show();
+                var tree = (TreeView)typeof(ReportingSettings).GetField("treeViewReports", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                steps(form, tree, tree.Nodes["Root"]);
+            }
+        }
+
         [Fact]
         public void DialogLoadsNewDeletesSavesAndRunsNowAgainstTheRegistry()
         {
@@ -23,16 +38,8 @@ namespace ReportingServices.Tests
                 new object[] { "Queue", "Sales|Support" });
             TestRegistry.WriteReport("Report2", new object[] { "Name", "Old", "Enabled", 0 });
 
-            using (var form = new ReportingSettings())
-            using (var closer = new Timer { Interval = 200 })
+            WithDialog((form, tree, root) =>
             {
-                // Message boxes are closed as soon as they show.
-                closer.Tick += (s, e) => { foreach (Form open in Application.OpenForms.Cast<Form>().Where(f => f != form).ToList()) open.Close(); };
-                closer.Start();
-                form.Show();
-                var tree = (TreeView)typeof(ReportingSettings).GetField("treeViewReports", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
-                TreeNode root = tree.Nodes["Root"];
-
                 Click(form, "buttonLoad_Click");
                 Assert.Equal(new[] { "Calls", "Old" }, root.Nodes.Cast<TreeNode>().Select(n => n.Text).OrderBy(t => t));
 
@@ -57,7 +64,7 @@ namespace ReportingServices.Tests
                 Click(form, "buttonRunReportNow_Click");
 
                 Assert.Equal(1, TestRegistry.GetValue("Report1", "RunNow"));
-            }
+            });
         }
 
         [Fact]
@@ -80,22 +87,15 @@ namespace ReportingServices.Tests
                 queries.SetValue("MaxQueries", 2, RegistryValueKind.DWord);
             }
 
-            using (var form = new ReportingSettings())
-            using (var closer = new Timer { Interval = 200 })
+            WithDialog((form, tree, root) =>
             {
-                closer.Tick += (s, e) => { foreach (Form open in Application.OpenForms.Cast<Form>().Where(f => f != form).ToList()) open.Close(); };
-                closer.Start();
-                form.Show();
-                var tree = (TreeView)typeof(ReportingSettings).GetField("treeViewReports", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
-                TreeNode root = tree.Nodes["Root"];
-
                 Click(form, "buttonLoad_Click");
                 tree.SelectedNode = root.Nodes.Cast<TreeNode>().Single(n => n.Text == "First");
                 Click(form, "toolStripMenuReportDelete_Click");
                 tree.SelectedNode = root;
                 Click(form, "toolStripMenuReportNew_Click");
                 Click(form, "buttonSave_Click");
-            }
+            });
 
             Assert.Equal(new[] { "2", "3" }, TestRegistry.ReportKeys());
             Assert.Equal("Second", TestRegistry.GetValue("2", "Name"));
