@@ -749,17 +749,15 @@ namespace ReportingServices
                         if (row.Cells[2].Value == null)
                         {
                             // Missing cells get the same defaults the loader uses: type "Query"
-                            // and timeout 600.
+                            // and timeout 600. A non-numeric timeout gets the default as well.
                             row.Cells[2].Value = "Query";
                         }
 
-                        if (row.Cells[3].Value == null)
+                        if (row.Cells[3].Value == null || !int.TryParse(row.Cells[3].Value.ToString(), out _))
                         {
                             row.Cells[3].Value = "600";
                         }
 
-                        // int.Parse throws on a non-numeric timeout. The catch then stops the
-                        // rebuild, and later rows are not added back.
                         this.PropertiesCollection[this.treeViewReports.SelectedNode.Parent.Tag.ToString()].Queries.Add((row.Index + 1).ToString(), new Query() { Description = row.Cells[0].Value.ToString(), SQL = row.Cells[1].Value.ToString(), Type = row.Cells[2].Value.ToString(), Timeout = int.Parse(row.Cells[3].Value.ToString()) });
                     }
                 }

@@ -104,5 +104,28 @@ namespace ReportingServices.Tests
             using (RegistryKey queries = Registry.LocalMachine.OpenSubKey(TestRegistry.ReportsKey + @"\2\Queries"))
                 Assert.Equal(new[] { "SELECT queue FROM calls" }, queries.GetValue("Query1"));
         }
+
+        [Fact]
+        public void TypingANonNumericTimeout_KeepsEveryQueryWithTheDefaultTimeout()
+        {
+            TestRegistry.ClearReports();
+            TestRegistry.WriteReport("1", new object[] { "Name", "Calls", "Enabled", 1 },
+                new[] { "Calls", "SELECT queue FROM calls", "Query", "Agents", "SELECT agent FROM agents", "Query" });
+
+            WithDialog((form, tree, root) =>
+            {
+                Click(form, "buttonLoad_Click");
+                tree.SelectedNode = root.Nodes[0].Nodes.Cast<TreeNode>().Single(n => n.Text == "Queries");
+                var queries = (DataGridView)typeof(ReportingSettings).GetField("dataGridQueries", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                queries.Rows[0].Cells[3].Value = "ten";
+                Click(form, "buttonSave_Click");
+            });
+
+            using (RegistryKey queries = Registry.LocalMachine.OpenSubKey(TestRegistry.ReportsKey + @"\1\Queries"))
+            {
+                Assert.Equal(600, queries.GetValue("Query1.Timeout"));
+                Assert.Equal(new[] { "SELECT agent FROM agents" }, queries.GetValue("Query2"));
+            }
+        }
     }
 }
